@@ -1,0 +1,44 @@
+using UnityEngine;
+
+namespace TankMission
+{
+	/// <summary>
+	/// A half brick has six states: the four single-side rotations A-D, plus E and F, which set the
+	/// two pieces on opposite corners.
+	/// </summary>
+	public class BrickHalf:Quartered
+	{
+		public BrickHalf():base()
+		{
+			pieces = new GameObject[2];
+		}
+
+		public override Rotation Rotate()
+		{
+			Rotation targetRotation = Tools.GetNextRotation(currentRotation, 6);
+			SetRotation(targetRotation);
+			return targetRotation;
+		}
+
+		protected override void SetRotation(Rotation r)
+		{
+			// A to D use the base layout, with the two pieces on adjacent positions.
+			if ((byte)r < 4)
+			{
+				base.SetRotation(r);
+			}
+			else if (r == Rotation.E)
+			{
+				pieces[0].transform.localPosition = Tools.GetRotationPos(Rotation.A);
+				pieces[1].transform.localPosition = Tools.GetRotationPos(Rotation.C);
+			}
+			else if (r == Rotation.F)
+			{
+				pieces[0].transform.localPosition = Tools.GetRotationPos(Rotation.B);
+				pieces[1].transform.localPosition = Tools.GetRotationPos(Rotation.D);
+			}
+			currentRotation = r;
+		}
+	}
+
+}
