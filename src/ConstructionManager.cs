@@ -173,7 +173,7 @@ namespace TankMission
 		private void CreateOrRotate(int row, int col)
 		{
 			//如果格子有物体则旋转操作
-			if (gameMapManager.currentMap[row, col].type != ObjectType.None)
+			if (gameMapManager.currentMap[row, col].type != ObjectType.Empty)
 			{
 				// On an occupied cell a tap rotates the piece; tempRotation also advances so new
 				// pieces take the last rotation.
@@ -194,7 +194,7 @@ namespace TankMission
 		//删除
 		private void Delete(int row, int col)
 		{
-			if (gameMapManager.currentMap[row, col].type == ObjectType.None)
+			if (gameMapManager.currentMap[row, col].type == ObjectType.Empty)
 			{
 				return;
 			}

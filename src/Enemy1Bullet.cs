@@ -39,7 +39,7 @@ namespace TankMission
 					collisionTrigger.enabled = false;
 					hasCollision = true;
 					//RPC执行
-					CallRpcExplosion ();
+					RpcExplosion ();
 				}
 			}
 			else 

@@ -118,7 +118,7 @@ namespace TankMission
             // Record the attacker first, because RpcDestroyed reads Healthy.AttackerType when it
             // reports the kill.
             Healthy.AttackerType = attacker;
-            CallRpcDestroyed();
+            RpcDestroyed();
         }
 
         //击毁

@@ -71,7 +71,7 @@ namespace TankMission
             foreach (var e in runningEnemys) {
                 // Clients are told before each tank returns to the pool, so a new stage starts
                 // with no live enemies.
-                e.CallRpcPushed ();
+                e.RpcPushed ();
                 ObjectPool.Instance.PushTank (e.gameObject, e.enemyType);
             }
             runningEnemys.Clear ();
@@ -89,7 +89,7 @@ namespace TankMission
         {
             isPause = true;
             foreach (var e in runningEnemys) {
-                e.CallRpcPause ();
+                e.RpcPause ();
             }
         }
 
@@ -97,7 +97,7 @@ namespace TankMission
         {
             isPause = false;
             foreach (var e in runningEnemys) {
-                e.CallRpcContinue ();
+                e.RpcContinue ();
             }
         }
 
@@ -111,7 +111,7 @@ namespace TankMission
             // Ends only when runningEnemys empties. Entry 0 is expected to leave the list through
             // OnEnemyDestroyed between iterations.
             while (runningEnemys.Count > 0) {
-                runningEnemys [0].CallRpcDestroyedByBomb (attacker);
+                runningEnemys [0].RpcDestroyedByBomb (attacker);
                 yield return new WaitForSeconds (destroyAllInterval);
             }
         }
@@ -166,13 +166,13 @@ namespace TankMission
                     var enemy = go.GetComponent<EnemyHandler> ();
                     runningEnemys.Add (enemy);
 
-                    enemy.CallRpcBorn ();
+                    enemy.RpcBorn ();
                     // Replays the current pause state so late spawns match the others.
                     if (isPause) {
-                        enemy.CallRpcPause ();
+                        enemy.RpcPause ();
                     }
                     else {
-                        enemy.CallRpcContinue ();
+                        enemy.RpcContinue ();
                     }
                     //判断加载是否成功
                     yield return new WaitForSeconds(0.1f);
@@ -180,7 +180,7 @@ namespace TankMission
                     // squared) counts as a failed spawn. It is pooled, its type is requeued and a
                     // new spawn starts.
                     if (go.transform.position.y > 1 || Vector3.SqrMagnitude(spawnPos[posIndex] - go.transform.position) > 16) {
-                        enemy.CallRpcPushed ();
+                        enemy.RpcPushed ();
                         ObjectPool.Instance.PushTank (go, enemy.enemyType);
 
                         runningEnemys.Remove (enemy);

@@ -125,7 +125,7 @@ namespace TankMission
 
             // 通知玩家2重连
             if (player2 != null)
-                player2.CallRpcPlayer2Reconnect();
+                player2.RpcPlayer2Reconnect();
 
             if (mapType == MapType.Classical)
             {
@@ -240,9 +240,9 @@ namespace TankMission
 
 
             // 更新敌人数 （并告诉玩家2）
-            player1.CallRpcUpdateStageName(currentMapName);
-            player1.CallRpcUpdatePlayerLifeShow(player1Life, player2Life);
-            player1.CallRpcUpdateEnemyCount(EnemySpawner.Instance.RemainEnemy);
+            player1.RpcUpdateStageName(currentMapName);
+            player1.RpcUpdatePlayerLifeShow(player1Life, player2Life);
+            player1.RpcUpdateEnemyCount(EnemySpawner.Instance.RemainEnemy);
 
             yield return null;
             isLoading = false;
@@ -301,7 +301,7 @@ namespace TankMission
                     }
                     else
                     {
-                        player1.CallRpcLifeUseUp();
+                        player1.RpcLifeUseUp();
                     }
                 }
                 else
@@ -327,7 +327,7 @@ namespace TankMission
                     }
                     else
                     {
-                        player2.CallRpcLifeUseUp();
+                        player2.RpcLifeUseUp();
                     }
                 }
                 else
@@ -340,7 +340,7 @@ namespace TankMission
             }
             // Every life change is sent through player1's RPC. That object's RPCs reach both
             // clients.
-            player1.CallRpcUpdatePlayerLifeShow(player1Life, player2Life);
+            player1.RpcUpdatePlayerLifeShow(player1Life, player2Life);
         }
 
         // 玩家摧毁敌人数
@@ -365,7 +365,7 @@ namespace TankMission
 
             // The player may have left during the delay.
             if (player != null)
-                player.CallRpcBorn();
+                player.RpcBorn();
         }
 
         // 敌人被摧毁
@@ -375,7 +375,7 @@ namespace TankMission
             if (OnEnemyDestroyed != null)
                 OnEnemyDestroyed(player, enemy);
             // 更新显示摧毁的敌人数量
-            player1.CallRpcUpdateEnemyCount(EnemySpawner.Instance.RemainEnemy);
+            player1.RpcUpdateEnemyCount(EnemySpawner.Instance.RemainEnemy);
             // 更新摧毁数
             if (player == TankType.Player1)
                 player1DestroyEnemyCount++;
@@ -425,7 +425,7 @@ namespace TankMission
                 Time.timeScale = 1f;
                 LoadAsHost(currentMapName, currentMapType);
                 if (player2 != null)
-                    player2.CallRpcRestartGame();
+                    player2.RpcRestartGame();
             }
             else
             {
@@ -443,7 +443,7 @@ namespace TankMission
                     LoadAsHost(GetNextStage().ToString(), MapType.Classical);
 
                 if (player2 != null)
-                    player2.CallRpcRestartGame();
+                    player2.RpcRestartGame();
             }
             else
             {
@@ -475,7 +475,7 @@ namespace TankMission
             {
                 Time.timeScale = 0f;
                 if (player2 != null)
-                    player2.CallRpcPauseGame();
+                    player2.RpcPauseGame();
             }
             else
             {
@@ -489,7 +489,7 @@ namespace TankMission
             {
                 Time.timeScale = 1f;
                 if (player2 != null)
-                    player2.CallRpcContinueGame();
+                    player2.RpcContinueGame();
             }
             else
             {
@@ -500,15 +500,15 @@ namespace TankMission
         // 游戏结束后不再能移动和开火
         private void StopControl()
         {
-            player1.CallRpcPause();
+            player1.RpcPause();
             if (player2 != null)
-                player2.CallRpcPause();
+                player2.RpcPause();
         }
         private void RevertControl()
         {
-            player1.CallRpcContinue();
+            player1.RpcContinue();
             if (player2 != null)
-                player2.CallRpcContinue();
+                player2.RpcContinue();
         }
         #endregion
 
@@ -519,7 +519,7 @@ namespace TankMission
         {
             // On a win, Next Stage is enabled whenever a next classical stage exists, because the
             // win unlocks it here. On a loss it also has to be unlocked already.
-            player1.CallRpcShowGameOverPanel(true, hasNextStage(), player1DestroyEnemyCount, player2DestroyEnemyCount);
+            player1.RpcShowGameOverPanel(true, hasNextStage(), player1DestroyEnemyCount, player2DestroyEnemyCount);
             if (currentMapType == MapType.Classical)
                 UnlockNextStage();
         }
@@ -540,7 +540,7 @@ namespace TankMission
                 FightingCamera.Instance.LookBase();
             }
             yield return new WaitForSecondsRealtime(1f);
-            player1.CallRpcShowGameOverPanel(false, hasNextStage() && IsNextStageUnlock(), player1DestroyEnemyCount, player2DestroyEnemyCount);
+            player1.RpcShowGameOverPanel(false, hasNextStage() && IsNextStageUnlock(), player1DestroyEnemyCount, player2DestroyEnemyCount);
         }
         // 是否还有下一关
         private bool hasNextStage()
@@ -617,7 +617,7 @@ namespace TankMission
                 }
 
                 // 服务器端调用，玩家2客户端被摧毁。
-                player1.CallRpcStartScene();
+                player1.RpcStartScene();
                 GameMapManager.GetInstance().ClearMap();
                 GameMapManager.GetInstance().SceneChange();
                 // 等待玩家2收到通知后再关闭host
@@ -643,7 +643,7 @@ namespace TankMission
                 player1Life++;
             else
                 player2Life++;
-            player1.CallRpcUpdatePlayerLifeShow(player1Life, player2Life);
+            player1.RpcUpdatePlayerLifeShow(player1Life, player2Life);
         }
         // 获得炸弹，摧毁屏幕上所有敌人
         public void BombTaken(TankType player)
@@ -677,7 +677,7 @@ namespace TankMission
         {
             // 发送给客户端，但是客户端接受会触发功能
             NetworkServer.Spawn(bullet);
-            player1.CallRpcEnemyFire(bullet, bulletForce, spawnPos, forward, rotation);
+            player1.RpcEnemyFire(bullet, bulletForce, spawnPos, forward, rotation);
         }
         #region player2 connect
         // 记录是否连接完成
@@ -698,7 +698,7 @@ namespace TankMission
 
             StartCoroutine(RebornPlayer(player2, true));
 
-            player2.CallRpcSetPlayer2();
+            player2.RpcSetPlayer2();
             RevertControl();
         }
         // 玩家2连接退出
@@ -741,12 +741,12 @@ namespace TankMission
                 StopControl();
                 yield return new WaitForSecondsRealtime(overlookTime);
                 Time.timeScale = 1f;
-                player1.CallRpcCameraResetTrans();
-                player1.CallRpcCameraStartFollow();
-                player1.CallRpcResetTreasure();
-                player1.CallRpcUpdateStageName(currentMapName);
-                player1.CallRpcUpdatePlayerLifeShow(player1Life, player2Life);
-                player1.CallRpcUpdateEnemyCount(EnemySpawner.Instance.RemainEnemy);
+                player1.RpcCameraResetTrans();
+                player1.RpcCameraStartFollow();
+                player1.RpcResetTreasure();
+                player1.RpcUpdateStageName(currentMapName);
+                player1.RpcUpdatePlayerLifeShow(player1Life, player2Life);
+                player1.RpcUpdateEnemyCount(EnemySpawner.Instance.RemainEnemy);
                 // 单人模式开始随机生成道具
                 if (player2 == null)
                 {

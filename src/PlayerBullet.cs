@@ -28,7 +28,7 @@ namespace TankMission
 					damageTrigger.enabled = true;
 					collisionTrigger.enabled = false;
 					hasCollision = true;
-					CallRpcExplosion ();
+					RpcExplosion ();
 				}
 			}
 			else 

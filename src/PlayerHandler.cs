@@ -175,9 +175,9 @@ namespace TankMission
             if (FightingManager.Instance.isHost)
             {
                 //开启无敌效果
-                CallRpcSetShield(bornShieldTime);
+                RpcSetShield(bornShieldTime);
                 //继续游戏
-                CallRpcContinue();
+                RpcContinue();
                 //等级变低
                 ReduceOneGrade();
                 //重置生命值
@@ -211,7 +211,7 @@ namespace TankMission
             if (FightingManager.Instance.isHost)
             {
                 //暂停游戏
-                CallRpcPause();
+                RpcPause();
                 // Pauses this tank's controls before the host handles the player's death.
                 FightingManager.Instance.PlayerDestroyed(tankType);
             }
@@ -222,9 +222,9 @@ namespace TankMission
         public override void RpcPause()
         {
             //禁止瞄准开火组件
-            aimAndFire.NetworkcanControl = false;
+            aimAndFire.canControl = false;
             //禁止机动组件
-            movement.NetworkcanControl = false;
+            movement.canControl = false;
             //声音暂停
             audioSource.Pause();
         }
@@ -234,9 +234,9 @@ namespace TankMission
         public override void RpcContinue()
         {
             //激活瞄准开火组件
-            aimAndFire.NetworkcanControl = true;
+            aimAndFire.canControl = true;
             //激活机动组件
-            movement.NetworkcanControl = true;
+            movement.canControl = true;
             //声音播放
             audioSource.Play();
         }
@@ -257,7 +257,7 @@ namespace TankMission
                 SetGrade(maxGrade);
             }
             //显示升级特效
-            CallRpcUpgradeEffect();
+            RpcUpgradeEffect();
         }
         /// <summary>
         /// 显示升级特效（客户端调用）
@@ -321,35 +321,35 @@ namespace TankMission
             switch (grade)
             {
                 case 1:
-                    movement.NetworkrotateSpeed = grade1RotateSpeed;
-                    movement.NetworkmoveForwardSpeed = grade1MoveSpeed;
-                    aimAndFire.NetworkreloadTime = grade1ReloadTime;
-                    aimAndFire.NetworkAimSpeed = grade1AimSpeed;
-                    aimAndFire.NetworkbulletForce = grade1BulletForce;
-                    aimAndFire.NetworkbulletCount = grade1BulletCount;
+                    movement.rotateSpeed = grade1RotateSpeed;
+                    movement.moveForwardSpeed = grade1MoveSpeed;
+                    aimAndFire.reloadTime = grade1ReloadTime;
+                    aimAndFire.AimSpeed = grade1AimSpeed;
+                    aimAndFire.bulletForce = grade1BulletForce;
+                    aimAndFire.bulletCount = grade1BulletCount;
                     break;
                 case 2:
                     SetGrade(1);
-                    movement.NetworkrotateSpeed = grade2RotateSpeed;
-                    aimAndFire.NetworkAimSpeed = grade2AimSpeed;
-                    aimAndFire.NetworkreloadTime = grade2ReloadTime;
-                    movement.NetworkmoveForwardSpeed = grade2MoveSpeed;
+                    movement.rotateSpeed = grade2RotateSpeed;
+                    aimAndFire.AimSpeed = grade2AimSpeed;
+                    aimAndFire.reloadTime = grade2ReloadTime;
+                    movement.moveForwardSpeed = grade2MoveSpeed;
                     break;
                 case 3:
                     SetGrade(2);
-                    aimAndFire.NetworkreloadTime = grade3ReloadTime;
-                    aimAndFire.NetworkbulletForce = grade3BulletForce;
-                    movement.NetworkmoveForwardSpeed = grade3MoveSpeed;
+                    aimAndFire.reloadTime = grade3ReloadTime;
+                    aimAndFire.bulletForce = grade3BulletForce;
+                    movement.moveForwardSpeed = grade3MoveSpeed;
                     break;
                 case 4:
                     SetGrade(3);
-                    aimAndFire.NetworkreloadTime = grade4ReloadTime;
-                    movement.NetworkrotateSpeed = grade4RotateSpeed;
-                    aimAndFire.NetworkAimSpeed = grade4AimSpeed;
+                    aimAndFire.reloadTime = grade4ReloadTime;
+                    movement.rotateSpeed = grade4RotateSpeed;
+                    aimAndFire.AimSpeed = grade4AimSpeed;
                     break;
                 case 5:
                     SetGrade(4);
-                    aimAndFire.NetworkbulletCount = grade5BulletCount;
+                    aimAndFire.bulletCount = grade5BulletCount;
                     break;
             }
 

@@ -106,5 +106,11 @@ namespace TankMission
 			bgImg.DOFade(0, 0.2f);
 			tipText.DOFade(0, 0.2f);
 		}
+
+		//获取UI组件所在物体的RectTransform
+		public static RectTransform rectTransform(this Component c)
+		{
+			return c.GetComponent<RectTransform>();
+		}
 	}
 }

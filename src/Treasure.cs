@@ -56,7 +56,7 @@ namespace TankMission
                 if (player)
                 {
                     Taken(player);
-                    player.CallRpcHideTreasure(index);
+                    player.RpcHideTreasure(index);
                 }
             }
         }

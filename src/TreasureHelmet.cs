@@ -9,7 +9,7 @@ namespace TankMission
     {
         protected override void Taken(PlayerHandler taker)
         {
-            taker.CallRpcSetShield(FightingManager.Instance.playerShieldEffectTime);
+            taker.RpcSetShield(FightingManager.Instance.playerShieldEffectTime);
         }
     }
 }

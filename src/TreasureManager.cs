@@ -93,7 +93,7 @@ namespace TankMission
             {
                 // Host picks the treasure and position and sends them through player1's RPC so
                 // every client shows it.
-                FightingManager.Instance.player1.CallRpcSetTreasure(treasureIndexList[Random.Range(0, treasureIndexList.Count)], GetAppearPos(), enemy.transform.position);
+                FightingManager.Instance.player1.RpcSetTreasure(treasureIndexList[Random.Range(0, treasureIndexList.Count)], GetAppearPos(), enemy.transform.position);
             }
         }
 

@@ -1,0 +1,5 @@
+namespace TankMission
+{
+	//界面动画播放完后的回调
+	public delegate void AnimationOver();
+}

@@ -1,0 +1,70 @@
+// The host's calls: what the player (the example or a test) does to the stand-in engine and what
+// it reads back. None of this is Unity's; the game never calls it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+	public static class Host
+	{
+		/// <summary>Registers the builder of the scene with this build index; it creates the scene's objects.</summary>
+		public static void RegisterScene(int buildIndex, Action build) { Engine.SceneBuilders[buildIndex] = build; }
+
+		/// <summary>Builds a prefab: the objects made by build are assets, never woken or found.</summary>
+		public static GameObject Prefab(Func<GameObject> build)
+		{
+			bool was = Engine.BuildingAsset;
+			Engine.BuildingAsset = true;
+			try { return build(); }
+			finally { Engine.BuildingAsset = was; }
+		}
+
+		/// <summary>Makes an asset loadable with Resources.Load under this path.</summary>
+		public static void RegisterResource(string path, Object asset) { Resources.assets[path] = asset; }
+
+		public static void RegisterLayer(string name, int index)
+		{
+			while (LayerMask.names.Count <= index) LayerMask.names.Add("");
+			LayerMask.names[index] = name;
+		}
+
+		public static string ResourcesFolder { get { return Resources.folder; } set { Resources.folder = value; } }
+
+		/// <summary>Sets persistentDataPath; the preferences are read again from there.</summary>
+		public static void SetDataPath(string path)
+		{
+			Directory.CreateDirectory(path);
+			Application.persistentDataPath = path;
+			PlayerPrefs.Reload();
+		}
+
+		/// <summary>Loads the scene and runs the frame that builds it.</summary>
+		public static void LoadScene(int buildIndex)
+		{
+			SceneManager.LoadScene(buildIndex);
+			Frame();
+		}
+
+		public static void Frame() { Engine.Frame(); }
+
+		/// <summary>Runs the game for this many seconds of real time, stopping early if it quits.</summary>
+		public static void Wait(float seconds)
+		{
+			for (int i = Mathf.RoundToInt(seconds / Time.FrameLength); i > 0 && !Application.isQuitting; i--) Frame();
+		}
+
+		public static bool QuitRequested { get { return Application.isQuitting; } }
+
+		public static void PressKey(KeyCode key) { Input.pressed.Add(key); }
+
+		/// <summary>Presses the IMGUI button with this label in the next frame.</summary>
+		public static void PressGuiButton(string label) { GUI.pressed.Add(label.Trim()); }
+
+		/// <summary>The IMGUI labels, fields and buttons drawn in the last frame.</summary>
+		public static IReadOnlyList<string> GuiDrawn { get { return GUI.drawn; } }
+
+		public static IEnumerable<GameObject> Objects { get { return Engine.LiveObjects(); } }
+	}
+}
