@@ -10,8 +10,8 @@ namespace TankMission
 	{
 		public static AdManager Instance { get; private set; }
 
-		//激励视频广告单元ID（谷歌的测试广告单元）
-		public string rewardAdUnitId = "ca-app-pub-3940256099942544/5224354917";
+		//激励视频广告单元ID（在场景中设置）
+		public string rewardAdUnitId;
 
 		private RewardBasedVideoAd rewardAd;
 

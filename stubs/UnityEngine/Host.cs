@@ -65,6 +65,11 @@ namespace UnityEngine
 		/// <summary>The IMGUI labels, fields and buttons drawn in the last frame.</summary>
 		public static IReadOnlyList<string> GuiDrawn { get { return GUI.drawn; } }
 
+		public static bool Click(UI.Button button) { return UI.UIHost.Click(button); }
+		public static bool CanPress(UI.Selectable control) { return UI.UIHost.Usable(control); }
+		public static bool SetToggle(UI.Toggle toggle, bool on) { return UI.UIHost.SetToggle(toggle, on); }
+		public static bool Type(UI.InputField field, string text) { return UI.UIHost.Type(field, text); }
+
 		public static IEnumerable<GameObject> Objects { get { return Engine.LiveObjects(); } }
 	}
 }

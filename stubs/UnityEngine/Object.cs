@@ -73,6 +73,7 @@ namespace UnityEngine
 			transform.gameObject = this;
 			this.components.Add(transform);
 			Engine.Register(this);
+			announcedActive = !isAsset && !Engine.BuildingScene;
 			foreach (Type t in components)
 				if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
 		}

@@ -1,0 +1,118 @@
+// The start: plays the host's part. It builds the scenes, loads scene 0, then reads the player's
+// commands from standard input, one a line, until `quit` or Application.Quit.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using TankMission;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Example
+{
+	public static class Program
+	{
+		public const string Help = @"commands:
+  wait [S]               run the game for S seconds (default 1)
+  click NAME             press the button named NAME
+  toggle NAME on|off     set a toggle
+  type NAME TEXT         type TEXT into an input field and end the edit
+  key KEY                press a key (Escape, Menu)
+  tap NAME               tap the object named NAME
+  swipe X Y              swipe by X, Y pixels
+  pinch D                pinch by D
+  stick move|aim X Y     hold a joystick at X, Y (-1..1)
+  release move|aim       let go of a joystick
+  gui LABEL              press an on-screen debug button
+  join / leave           a second device connects to / leaves this host
+  broadcast ADDRESS      a LAN game's broadcast arrives from ADDRESS
+  show                   print the screen as text
+  help / quit";
+
+		public static void Main(string[] args)
+		{
+			Scenes.Start(null, args);
+			string line;
+			while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+			{
+				if (line.Trim() == "quit") break;
+				string output = Run(line);
+				if (output.Length > 0) Console.WriteLine(output);
+			}
+		}
+
+		/// <summary>Carries out one command line and returns what it prints.</summary>
+		public static string Run(string line)
+		{
+			string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) return "";
+			string arg = words.Length > 1 ? words[1] : null;
+			switch (words[0])
+			{
+				case "wait":
+					Host.Wait(arg == null ? 1f : Number(arg));
+					return "";
+				case "click":
+					Button button = Find<Button>(arg);
+					return button != null && Host.Click(button) ? "" : "no pressable button " + arg;
+				case "toggle":
+					Toggle toggle = Find<Toggle>(arg);
+					if (toggle == null) return "no toggle " + arg;
+					Host.SetToggle(toggle, words.Length > 2 && words[2] == "on");
+					return "";
+				case "type":
+					InputField field = Find<InputField>(arg);
+					if (field == null) return "no input field " + arg;
+					Host.Type(field, string.Join(" ", words.Skip(2)));
+					return "";
+				case "key":
+					Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
+					Host.Frame();
+					return "";
+				case "gui":
+					Host.PressGuiButton(line.Trim().Substring(4));
+					Host.Frame();
+					return "";
+				case "show":
+					return Show();
+				case "help":
+					return Help;
+				default:
+					return "unknown command: " + words[0] + " (help lists them)";
+			}
+		}
+
+		private static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+		/// <summary>The active object named name that has a T.</summary>
+		public static T Find<T>(string name) where T : Component
+		{
+			return Host.Objects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+		}
+
+		/// <summary>The screen as text: the scene, the active texts, buttons, toggles and fields.</summary>
+		public static string Show()
+		{
+			StringBuilder sb = new StringBuilder();
+			sb.AppendLine("scene " + SceneManager.GetActiveScene().buildIndex);
+			foreach (GameObject go in Host.Objects.Where(g => g.activeInHierarchy))
+			{
+				Text text = go.GetComponent<Text>();
+				if (text != null && text.enabled)
+					sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "text {0} \"{1}\" alpha {2:0.00}", go.name, text.text, text.color.a));
+				Button button = go.GetComponent<Button>();
+				if (button != null)
+					sb.AppendLine("button " + go.name + (button.interactable ? "" : " (not pressable)"));
+				Toggle toggle = go.GetComponent<Toggle>();
+				if (toggle != null)
+					sb.AppendLine("toggle " + go.name + (toggle.isOn ? " on" : " off"));
+				InputField field = go.GetComponent<InputField>();
+				if (field != null)
+					sb.AppendLine("field " + go.name + " \"" + field.text + "\"");
+			}
+			foreach (string drawn in Host.GuiDrawn) sb.AppendLine("gui " + drawn);
+			return sb.ToString().TrimEnd();
+		}
+	}
+}
