@@ -74,6 +74,37 @@ namespace Example
 					Host.PressGuiButton(line.Trim().Substring(4));
 					Host.Frame();
 					return "";
+				case "tap":
+					GameObject picked = Host.Objects.FirstOrDefault(g => g.name == arg && g.activeInHierarchy);
+					if (picked == null) return "nothing named " + arg;
+					Host.Tap(picked);
+					Host.Frame();
+					return "";
+				case "swipe":
+					Host.Swipe(new Vector2(Number(arg), Number(words[2])));
+					Host.Frame();
+					return "";
+				case "pinch":
+					Host.Pinch(Number(arg));
+					Host.Frame();
+					return "";
+				case "stick":
+				case "release":
+					ETCJoystick stick = Find<ETCJoystick>(arg == "aim" ? "AimJoystick" : "MoveJoystick");
+					if (stick == null) return "no joystick " + arg;
+					if (words[0] == "stick") Host.HoldStick(stick, new Vector2(Number(words[2]), Number(words[3])));
+					else Host.ReleaseStick(stick);
+					Host.Frame();
+					return "";
+				case "join":
+					Host.ConnectSecondDevice();
+					return "";
+				case "leave":
+					Host.DisconnectSecondDevice();
+					return "";
+				case "broadcast":
+					Host.DeliverBroadcast(arg);
+					return "";
 				case "show":
 					return Show();
 				case "help":
@@ -81,6 +112,12 @@ namespace Example
 				default:
 					return "unknown command: " + words[0] + " (help lists them)";
 			}
+		}
+
+		private static string Where(GameObject go)
+		{
+			RectTransform rt = go.transform as RectTransform;
+			return rt == null ? "" : string.Format(CultureInfo.InvariantCulture, " at ({0:0}, {1:0})", rt.anchoredPosition.x, rt.anchoredPosition.y);
 		}
 
 		private static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
@@ -99,14 +136,17 @@ namespace Example
 			foreach (GameObject go in Host.Objects.Where(g => g.activeInHierarchy))
 			{
 				Text text = go.GetComponent<Text>();
-				if (text != null && text.enabled)
+				if (text != null && text.enabled && (go.transform.parent == null || go.transform.parent.GetComponent<Button>() == null))
 					sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "text {0} \"{1}\" alpha {2:0.00}", go.name, text.text, text.color.a));
 				Button button = go.GetComponent<Button>();
 				if (button != null)
-					sb.AppendLine("button " + go.name + (button.interactable ? "" : " (not pressable)"));
+				{
+					Text label = button.GetComponentInChildren<Text>();
+					sb.AppendLine("button " + go.name + (label == null ? "" : " \"" + label.text + "\"") + Where(go) + (Host.CanPress(button) ? "" : " (not pressable)"));
+				}
 				Toggle toggle = go.GetComponent<Toggle>();
 				if (toggle != null)
-					sb.AppendLine("toggle " + go.name + (toggle.isOn ? " on" : " off"));
+					sb.AppendLine("toggle " + go.name + (toggle.isOn ? " on" : " off") + Where(go));
 				InputField field = go.GetComponent<InputField>();
 				if (field != null)
 					sb.AppendLine("field " + go.name + " \"" + field.text + "\"");

@@ -26,11 +26,10 @@ namespace Example
 			Host.RegisterLayer("NavMesh", 8);
 			Host.RegisterScene(0, StartMenu);
 			Host.RegisterScene(2, StageSelect);
-			RegisterOthers();
+			RegisterEditor();
+			RegisterFight();
 			Host.LoadScene(0);
 		}
-
-		static partial void RegisterOthers();
 
 		// ---- building blocks ----
 

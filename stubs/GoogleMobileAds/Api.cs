@@ -18,14 +18,14 @@ namespace GoogleMobileAds.Api
 
 	public class RewardBasedVideoAd
 	{
-		internal static int shownCount;
+		internal static int shownCount, requestCount;
 		private static bool loaded;
 		public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
 		private RewardBasedVideoAd() { }
 
 		public bool IsLoaded() { return loaded; }
 		/// <summary>No ad is ever filled.</summary>
-		public void LoadAd(AdRequest request, string adUnitId) { }
+		public void LoadAd(AdRequest request, string adUnitId) { requestCount++; }
 		public void Show()
 		{
 			if (!loaded) return;

@@ -55,7 +55,8 @@ namespace UnityEngine
 			for (int i = Mathf.RoundToInt(seconds / Time.FrameLength); i > 0 && !Application.isQuitting; i--) Frame();
 		}
 
-		public static bool QuitRequested { get { return Application.isQuitting; } }
+		/// <summary>Set by Application.Quit; a test may clear it to go on with the session.</summary>
+		public static bool QuitRequested { get { return Application.isQuitting; } set { Application.isQuitting = value; } }
 
 		public static void PressKey(KeyCode key) { Input.pressed.Add(key); }
 
@@ -69,6 +70,24 @@ namespace UnityEngine
 		public static bool CanPress(UI.Selectable control) { return UI.UIHost.Usable(control); }
 		public static bool SetToggle(UI.Toggle toggle, bool on) { return UI.UIHost.SetToggle(toggle, on); }
 		public static bool Type(UI.InputField field, string text) { return UI.UIHost.Type(field, text); }
+
+		public static void Tap(GameObject picked) { HedgehogTeam.EasyTouch.EasyTouch.RaiseTap(picked, Vector2.zero); }
+		public static void Swipe(Vector2 delta) { HedgehogTeam.EasyTouch.EasyTouch.RaiseSwipe(delta); }
+		public static void Pinch(float delta) { HedgehogTeam.EasyTouch.EasyTouch.RaisePinch(delta); }
+		/// <summary>Holds a joystick at this axis value (-1..1) until it is released.</summary>
+		public static void HoldStick(ETCJoystick stick, Vector2 axis) { ETCJoystick.HoldStick(stick, axis); }
+		public static void ReleaseStick(ETCJoystick stick) { ETCJoystick.ReleaseStick(stick); }
+
+		/// <summary>A second device connects to the running host, or leaves it.</summary>
+		public static void ConnectSecondDevice() { Networking.NetworkManager.ConnectRemote(); }
+		public static void DisconnectSecondDevice() { Networking.NetworkManager.DisconnectRemote(); }
+		/// <summary>A LAN game's broadcast arrives from this address.</summary>
+		public static void DeliverBroadcast(string address) { Networking.NetworkDiscovery.DeliverBroadcast(address, ""); }
+
+		/// <summary>Makes a rewarded ad available (the ad service itself never fills one).</summary>
+		public static void FillRewardAd() { GoogleMobileAds.Api.RewardBasedVideoAd.Fill(); }
+		public static int RewardAdsShown { get { return GoogleMobileAds.Api.RewardBasedVideoAd.shownCount; } }
+		public static int RewardAdsRequested { get { return GoogleMobileAds.Api.RewardBasedVideoAd.requestCount; } }
 
 		public static IEnumerable<GameObject> Objects { get { return Engine.LiveObjects(); } }
 	}

@@ -137,7 +137,7 @@ namespace UnityEngine.Networking
 		/// <summary>Host: a second device connects to the running host and asks for its player.</summary>
 		internal static void ConnectRemote()
 		{
-			if (singleton && NetworkServer.active) singleton.OnServerAddPlayer(NetworkServer.Connect("192.168.1.101"), 0);
+			if (singleton && NetworkServer.active) singleton.OnServerAddPlayer(NetworkServer.Connect("127.0.0.1"), 0);
 		}
 
 		/// <summary>Host: the last connected second device leaves.</summary>
