@@ -13,9 +13,15 @@ namespace Tests
 	{
 		public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "TankMissionTests-" + Guid.NewGuid().ToString("N"));
 
+		/// <summary>The settings as the first start left them.</summary>
+		public static readonly ShadowQuality FirstShadows;
+		public static readonly bool FirstSound;
+
 		static Session()
 		{
 			Scenes.Start(DataPath, null);
+			FirstShadows = QualitySettings.shadows;
+			FirstSound = TankMission.Config.openSound;
 		}
 
 		/// <summary>Loads a scene as the engine would and lets it settle.</summary>
@@ -27,5 +33,9 @@ namespace Tests
 		}
 
 		public static string Run(string command) { return Program.Run(command); }
+
+		public static T Find<T>(string name) where T : Component { return Program.Find<T>(name); }
+
+		public static int Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex; } }
 	}
 }
