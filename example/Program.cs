@@ -15,7 +15,7 @@ namespace Example
 	{
 		public const string Help = @"commands:
   wait [S]               run the game for S seconds (default 1)
-  click NAME             press the button named NAME
+  click NAME             press the button named (or labelled) NAME
   toggle NAME on|off     set a toggle
   type NAME TEXT         type TEXT into an input field and end the edit
   key KEY                press a key (Escape, Menu)
@@ -48,14 +48,16 @@ namespace Example
 			string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) return "";
 			string arg = words.Length > 1 ? words[1] : null;
+			string rest = arg == null ? null : line.Trim().Substring(words[0].Length).Trim();
 			switch (words[0])
 			{
 				case "wait":
 					Host.Wait(arg == null ? 1f : Number(arg));
 					return "";
 				case "click":
-					Button button = Find<Button>(arg);
-					return button != null && Host.Click(button) ? "" : "no pressable button " + arg;
+					Button button = Find<Button>(rest) ?? Host.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Button>())
+						.FirstOrDefault(b => b != null && b.GetComponentInChildren<Text>() is Text t && t.text == rest);
+					return button != null && Host.Click(button) ? "" : "no pressable button " + rest;
 				case "toggle":
 					Toggle toggle = Find<Toggle>(arg);
 					if (toggle == null) return "no toggle " + arg;
@@ -75,8 +77,8 @@ namespace Example
 					Host.Frame();
 					return "";
 				case "tap":
-					GameObject picked = Host.Objects.FirstOrDefault(g => g.name == arg && g.activeInHierarchy);
-					if (picked == null) return "nothing named " + arg;
+					GameObject picked = Host.Objects.FirstOrDefault(g => g.name == rest && g.activeInHierarchy);
+					if (picked == null) return "nothing named " + rest;
 					Host.Tap(picked);
 					Host.Frame();
 					return "";
@@ -152,7 +154,35 @@ namespace Example
 					sb.AppendLine("field " + go.name + " \"" + field.text + "\"");
 			}
 			foreach (string drawn in Host.GuiDrawn) sb.AppendLine("gui " + drawn);
+			MapText(sb);
 			return sb.ToString().TrimEnd();
+		}
+
+		// ---- the map editor's part of show ----
+
+		/// <summary>The fight scene's hook: the tank character on a cell, or '\0' for none.</summary>
+		public static Func<int, int, char> TankAt;
+		private const string MapChars = ".EBbhqIiHQWT~O";
+
+		/// <summary>The selected block and, in the fight or the editor, the 13 x 13 map, row 12 at the top.</summary>
+		private static void MapText(StringBuilder sb)
+		{
+			ObjectList list = UnityEngine.Object.FindObjectOfType<ObjectList>();
+			if (list != null && list.selectingObject != null) sb.AppendLine("selected block " + list.selectingObject.objectType);
+			GameMapManager maps = UnityEngine.Object.FindObjectOfType<GameMapManager>();
+			int scene = SceneManager.GetActiveScene().buildIndex;
+			if (maps == null || (scene != 1 && scene != 3)) return;
+			sb.AppendLine("map, row 12 at the top (B b h q brick full, 3/4, half, quarter; I i H Q iron; W water, T tree, ~ ice, E eagle, O black hole):");
+			for (int row = 12; row >= 0; row--)
+			{
+				char[] cells = new char[13];
+				for (int col = 0; col < 13; col++)
+				{
+					char tank = TankAt == null ? '\0' : TankAt(row, col);
+					cells[col] = tank != '\0' ? tank : MapChars[(int)maps.currentMap[row, col].type];
+				}
+				sb.AppendLine(row.ToString("00") + " " + new string(cells));
+			}
 		}
 	}
 }

@@ -249,6 +249,7 @@ namespace TankMission
 		private void InitChangeMapAnimation()
 		{
 			// Paused, reusable squash: forward flattens the pieces, backward restores them.
+			objectParent.transform.DOKill();
 			objectParent.transform.DOScaleY(0, changeMapDuration).SetAutoKill(false).SetEase(Ease.InBounce).Pause();
 		}
 

@@ -31,8 +31,9 @@ namespace TankMission
 			UpdateTGOInstance();
 			tankGameObject.Rotate();
 			tankGameObject.Rotate();
-			// Three forward steps equal one step back, which holds only if Rotate cycles through
-			// four states.
+			if (tankGameObject is BrickHalf || tankGameObject is IronHalf) { tankGameObject.Rotate(); tankGameObject.Rotate(); }
+			// Three forward steps equal one step back for four states; halves cycle through six, so
+			// they take five.
 			Rotation newRotation = tankGameObject.Rotate();
 			currentMap[row, col].rotation = newRotation;
 		}

@@ -151,6 +151,18 @@ namespace BehaviorDesigner.Runtime.Tasks
 		}
 	}
 
+	/// <summary>Runs its child again each time it ends, for ever (Behavior Designer's Repeater with repeatForever).</summary>
+	public class Repeater : Composite
+	{
+		public Repeater(Task child) : base(new[] { child }) { }
+
+		internal override TaskStatus Execute()
+		{
+			children[0].Run();
+			return TaskStatus.Running;
+		}
+	}
+
 	/// <summary>Succeeds after waitTime seconds of scaled time (time paused with the tree does not count).</summary>
 	public class Wait : Action
 	{

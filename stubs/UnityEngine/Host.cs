@@ -86,9 +86,13 @@ namespace UnityEngine
 
 		/// <summary>Makes a rewarded ad available (the ad service itself never fills one).</summary>
 		public static void FillRewardAd() { GoogleMobileAds.Api.RewardBasedVideoAd.Fill(); }
+		/// <summary>Reads a PNG file into a texture named after the file.</summary>
+		public static Texture2D LoadPicture(string path) { return Texture2D.LoadPng(path); }
 		public static int RewardAdsShown { get { return GoogleMobileAds.Api.RewardBasedVideoAd.shownCount; } }
 		public static int RewardAdsRequested { get { return GoogleMobileAds.Api.RewardBasedVideoAd.requestCount; } }
 
 		public static IEnumerable<GameObject> Objects { get { return Engine.LiveObjects(); } }
+		/// <summary>The sources of the nav mesh data added last (a new list each build), or null.</summary>
+		public static IReadOnlyList<AI.NavMeshBuildSource> NavMeshSources { get { return AI.NavMesh.added.Count == 0 ? null : AI.NavMesh.added[AI.NavMesh.added.Count - 1].sources; } }
 	}
 }
