@@ -53,7 +53,7 @@ namespace TankMission
         {
             foreach (var e in runningEnemys) {
                 if (e != null) {
-                    Destroy (e);
+                    Destroy (e.gameObject);
                 }
             }
             runningEnemys.Clear ();

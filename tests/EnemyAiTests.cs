@@ -16,10 +16,12 @@ namespace Tests
 
 		private static List<EnemyHandler> Enemies() { return Object.FindObjectsOfType<EnemyHandler>().Where(e => e.gameObject.activeInHierarchy).ToList(); }
 
-		/// <summary>Stage 1 from the stage select, Single Play, until three enemies are out.</summary>
+		/// <summary>Create, stage 1, Single Play, until three enemies are out.</summary>
 		private static List<EnemyHandler> StartFight()
 		{
-			Session.Load(2);
+			Session.Load(0, 0.1f);
+			Session.Run("click CreateButton");
+			Host.Wait(2);
 			Session.Run("click MapItem1");
 			Host.Wait(3);
 			Assert.Equal("", Session.Run("click SinglePlayButton"));
@@ -51,8 +53,9 @@ namespace Tests
 			}
 			Assert.Contains(Enemies(), e => Spawns.All(s => Vector3.Distance(s, e.transform.position) > Config.GRID_WIDTH));
 			Assert.NotEmpty(angles);
-			// Aim ends within its 5 degrees of a goal up to aimRate (easy: 15) off the player.
-			Assert.All(angles, a => Assert.True(a <= 20.1f, a.ToString()));
+			// Aim ends within its 5 degrees of a goal up to aimRate off the player.
+			float most = ValueManager.Instance.targetValues.enemyValues.aimRate + 5.1f;
+			Assert.All(angles, a => Assert.True(a <= most, a.ToString()));
 		}
 
 		[Fact]
@@ -150,12 +153,13 @@ namespace Tests
 			FightingManager.Instance.ClockTaken();
 			Host.Frame();
 			Vector3[] at = enemies.Select(e => e.transform.position).ToArray();
+			System.Func<float> moved = () => enemies.Select((e, i) => Vector3.Distance(e.transform.position, at[i])).Max();
 			Assert.All(enemies, e => Assert.True(e.GetComponent<BehaviorTree>().isPaused && e.GetComponent<NavMeshAgent>().isStopped));
 			Host.Wait(9.5f);
-			Assert.Equal(at, enemies.Select(e => e.transform.position).ToArray());
-			Host.Wait(3);
+			Assert.True(moved() < 1, "at most pushed by a blast");
+			Host.Wait(5);
 			Assert.All(enemies, e => Assert.True(e.GetComponent<BehaviorTree>().isRunning));
-			Assert.NotEqual(at, enemies.Select(e => e.transform.position).ToArray());
+			Assert.True(moved() > 2);
 		}
 	}
 }

@@ -15,26 +15,30 @@ using Random = UnityEngine.Random;
 
 namespace Tests
 {
-	public class FightTests
+	public class FightTests : IDisposable
 	{
-		private static PlayerHandler Player { get { return FightingManager.Instance.player1; } }
-		private static List<EnemyHandler> Enemies { get { return Object.FindObjectsOfType<EnemyHandler>().ToList(); } }
-		private static string Text(string name) { return Find<Text>(name).text; }
-		private static GameObject Cell(int row, int col) { return GameMapManager.GetInstance().currentMapInstances[row, col]; }
-		private static HurtInf Hurt(int hurt, TankType by) { return new HurtInf(hurt, new Tank(by < TankType.Enemy1 ? TankTag.Player : TankTag.Enemy, by)); }
-		private static void Kill(EnemyHandler e) { e.GetComponent<EnemyHealthy>().TakeDamage(Hurt(100, TankType.Player1)); }
+		public void Dispose() { Leave(); }
 
-		private static bool WaitFor(Func<bool> done, float seconds = 20)
+		internal static void Leave() { Load(0, 0.1f); }
+
+		internal static PlayerHandler Player { get { return FightingManager.Instance.player1; } }
+		internal static List<EnemyHandler> Enemies { get { return Object.FindObjectsOfType<EnemyHandler>().ToList(); } }
+		internal static string Text(string name) { return Find<Text>(name).text; }
+		internal static GameObject Cell(int row, int col) { return GameMapManager.GetInstance().currentMapInstances[row, col]; }
+		internal static HurtInf Hurt(int hurt, TankType by) { return new HurtInf(hurt, new Tank(by < TankType.Enemy1 ? TankTag.Player : TankTag.Enemy, by)); }
+		internal static void Kill(EnemyHandler e) { e.GetComponent<EnemyHealthy>().TakeDamage(Hurt(100, TankType.Player1)); }
+
+		internal static bool WaitFor(Func<bool> done, float seconds = 20)
 		{
 			for (int i = 0; i < seconds * 60 && !done(); i++) Host.Frame();
 			return done();
 		}
 
 		/// <summary>Loads a map as the stage select does, then plays alone; shield and eagle hold unless asked.</summary>
-		private static void Play(string map, MapType type = MapType.Classical, bool guard = true)
+		internal static void Play(string map, MapType type = MapType.Classical, bool guard = true)
 		{
 			Random.InitState(map.Length + (int)type);
-			Load(0, 0.1f);
+			Leave();
 			GameSceneManager.Instance.LoadFightScene(map, type);
 			Host.Wait(1);
 			Run("click SinglePlayButton");
@@ -44,13 +48,16 @@ namespace Tests
 			Cell(0, 6).GetComponentInChildren<EagleHealthy>().CurrentHealthy = 100000;
 		}
 
-		private static void KillAll()
+		/// <summary>Kills each enemy once it has lived 0.15 s (the spawner checks a spawn after 0.1 s).</summary>
+		internal static void KillAll()
 		{
-			Assert.True(WaitFor(() =>
+			for (int i = 0; i < 200 && EnemySpawner.Instance.RemainEnemy > 0; i++)
 			{
-				Enemies.ForEach(Kill);
-				return EnemySpawner.Instance.RemainEnemy == 0;
-			}, 60));
+				List<EnemyHandler> alive = Enemies;
+				Host.Wait(0.15f);
+				alive.Where(e => e.gameObject.activeSelf).ToList().ForEach(Kill);
+			}
+			Assert.Equal(0, EnemySpawner.Instance.RemainEnemy);
 		}
 
 		[Fact]
@@ -212,7 +219,7 @@ namespace Tests
 			Assert.NotSame(bullet, ObjectPool.Instance.PopBullet(BulletType.EnemyDefault, Vector3.zero, Quaternion.identity));
 		}
 
-		private static void Take(TreasureType type)
+		internal static void Take(TreasureType type)
 		{
 			Vector3 at = Player.transform.position;
 			Player.RpcSetTreasure((int)type, at, at);
@@ -290,10 +297,12 @@ namespace Tests
 			Assert.Equal("2", Text("StageName"));
 			Run("key Escape");
 			Host.Wait(2.1f);
+			Assert.True(WaitFor(() => Enemies.Count > 0));
 			Run("click PauseButton");
 			Run("click PauseRestartButton");
 			Host.Wait(1);
 			Assert.Equal(("2", "2"), (Text("StageName"), Text("Player1Life")));
+			Assert.Empty(Object.FindObjectsOfType<BehaviorDesigner.Runtime.BehaviorTree>());
 			Assert.NotNull(Find<Button>("SinglePlayButton"));
 
 			// Losing stage 2 with stage 3 locked leaves Next Stage off; stage 1 with 2 open turns it on.
@@ -313,12 +322,12 @@ namespace Tests
 		[Fact]
 		public void Job18_ALoadThatHangsTenSecondsShowsTheErrorTipAndQuits()
 		{
+			Load(0, 0.1f);
 			TcpListener busy = new TcpListener(IPAddress.Loopback, 0);
 			busy.Start();
 			NetworkManager.singleton.networkPort = ((IPEndPoint)busy.LocalEndpoint).Port;
 			try
 			{
-				Load(0, 0.1f);
 				GameSceneManager.Instance.LoadFightScene("1", MapType.Classical);
 				Host.Wait(10.5f);
 				Assert.Equal("游戏加载失败，请重新进入游戏。", Text("TipText"));
@@ -366,6 +375,102 @@ namespace Tests
 			Host.Frame();
 			Assert.False((bool)enemy.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>().GetVariable("MoveAfterRotate").GetValue());
 			GameDataManager.DeleteMap("FightGround", MapType.Custom);
+		}
+
+		[Fact]
+		public void Job20_TheCameraOverlooksFollowsTheTankAndCirclesTheFallenBase()
+		{
+			Load(0, 0.1f);
+			GameSceneManager.Instance.LoadFightScene("1", MapType.Classical);
+			Host.Wait(1);
+			Transform camera = Find<FightingCamera>("FightingCamera").transform;
+			Assert.Equal(new Vector3(16.25f, 30, 16.25f), camera.position);
+			Run("click SinglePlayButton");
+			Host.Wait(3);
+			Assert.True(Vector3.Distance(camera.position, Player.transform.position + new Vector3(0, 30, -5)) < 0.1f);
+
+			ShadowQuality shadows = QualitySettings.shadows;
+			Assert.Contains(Host.GuiDrawn, line => line.StartsWith("FPS: "));
+			Run("gui no shadow");
+			Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
+			Run("gui open shadow");
+			Assert.Equal(ShadowQuality.All, QualitySettings.shadows);
+			QualitySettings.shadows = shadows;
+
+			Cell(0, 6).GetComponentInChildren<EagleHealthy>().TakeDamage(Hurt(1000, TankType.Enemy1));
+			Host.Wait(2);
+			Assert.Equal("RotateCenter", camera.parent.name);
+			float yaw = camera.parent.eulerAngles.y;
+			Host.Wait(1);
+			Assert.Equal(15f, camera.parent.eulerAngles.y - yaw, 1);
+		}
+
+		[Fact]
+		public void Job22_TheNavMeshIsBuiltFromTheNavMeshLayerAtLoadAndEveryTenSeconds()
+		{
+			Play("1");
+			IReadOnlyList<UnityEngine.AI.NavMeshBuildSource> sources = Host.NavMeshSources;
+			Assert.Contains(sources, s => s.sourceObject.name == "Ground");
+			Assert.Equal(Object.FindObjectsOfType<MeshFilter>().Count(f => f.gameObject.layer == 8), sources.Count);
+			Assert.True(sources.Count > 40);
+			Host.Wait(9.5f);
+			Assert.Same(sources, Host.NavMeshSources);
+			Host.Wait(1);
+			Assert.NotSame(sources, Host.NavMeshSources);
+		}
+
+		[Fact]
+		public void Job23_WaterEagleTracksExplosionsCamerasAndDebugViews()
+		{
+			Load(0, 0.1f);
+			Transform background = GameObject.Find("BackgroundCamera").transform;
+			float x = background.position.x;
+			Host.Wait(1);
+			Assert.Equal(32.5f / 25, background.position.x - x, 1);
+
+			Play("9");
+			WaterAnimation water = Object.FindObjectsOfType<WaterAnimation>()[0];
+			Vector3 pose = water.transform.localPosition, scale = water.transform.localScale;
+			Host.Wait(0.5f);
+			Assert.NotEqual(pose.y, water.transform.localPosition.y);
+			Assert.NotEqual(scale.y, water.transform.localScale.y);
+			Assert.Equal(0.5f, Cell(0, 6).GetComponentInChildren<Animation>()["Flap"].speed);
+
+			Mesh trail = Host.Objects.Single(g => g.name == "TankTrackMesh(Clone)").GetComponent<MeshFilter>().mesh;
+			Assert.Equal(4, trail.vertices.Length);
+			Run("stick move -1 0");
+			Host.Wait(1);
+			Run("release move");
+			Assert.True(trail.vertices.Length > 40);
+			Host.Wait(6);
+			Assert.Empty(trail.vertices);
+
+			Explosion blast = Object.Instantiate(Scenes.ExplosionPrefab, new Vector3(5, 1, 30), Quaternion.identity).GetComponent<Explosion>();
+			Host.Wait(4.5f);
+			Assert.Equal(0.08f, blast.boomTexture.transform.position.y, 3);
+			Assert.InRange(blast.boomTexture.material.color.a, 0.05f, 0.95f);
+			Host.Wait(1.6f);
+			Assert.False(blast);
+			blast = Object.Instantiate(Scenes.ExplosionPrefab).GetComponent<Explosion>();
+			Run("click PauseButton");
+			Run("click PauseRestartButton");
+			Host.Wait(1);
+			Assert.False(blast);
+			Run("click SinglePlayButton");
+			Host.Wait(2.1f);
+
+			GlobalTransform mirror = Player.gameObject.AddComponent<GlobalTransform>();
+			Preview preview = new GameObject("Preview").AddComponent<Preview>();
+			preview.transform.position = Player.transform.position + new Vector3(0, 10, -3);
+			preview.player1 = Player.gameObject;
+			Run("stick move 1 0");
+			Host.Wait(0.5f);
+			Run("release move");
+			Assert.Equal((Player.transform.position, 90f), (mirror.position, mirror.rotation.y));
+			Assert.Equal(Player.transform.position + new Vector3(0, 10, -3), preview.transform.position);
+			logdata.Init("a log line", "its stack").Show();
+			Assert.Contains("a log line", Host.GuiDrawn);
+			Assert.Contains("its stack", Host.GuiDrawn);
 		}
 	}
 }

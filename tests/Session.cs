@@ -28,6 +28,10 @@ namespace Tests
 		public static void Load(int buildIndex, float settle = 1f)
 		{
 			Time.timeScale = 1f;
+			UnityEngine.Random.InitState(buildIndex);
+			// Leaves a fight as its Menu button would: no host (else the next host's tank is player 2), no broadcast.
+			if (UnityEngine.Networking.NetworkManager.singleton.isNetworkActive) UnityEngine.Networking.NetworkManager.singleton.StopHost();
+			if (TankMission.MyNetworkDiscovery.Instance.running) TankMission.MyNetworkDiscovery.Instance.StopBroadcast();
 			Host.LoadScene(buildIndex);
 			Host.Wait(settle);
 		}
