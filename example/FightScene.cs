@@ -253,6 +253,7 @@ namespace Example
 
 			RandomTreasure reward = Ui("RandomTreasure", root).AddComponent<RawImage>().gameObject.AddComponent<RandomTreasure>();
 			reward.gameObject.At(0, 250);
+			reward.treasureAnimaStopSmoothing = 5;
 			reward.gameObject.AddComponent<Button>().onClick.AddListener(reward.OnClick);
 			Transform strip = reward.transform;
 			reward.playImage = Ui("PlayImage", strip).AddComponent<Image>();

@@ -66,7 +66,8 @@ namespace UnityEngine.UI
 	internal static class UIHost
 	{
 		/// <summary>Whether the player can use the control: active, enabled and interactable.</summary>
-		internal static bool Usable(Selectable s) { return s && s.isActiveAndEnabled && s.interactable; }
+		/// <summary>Active, enabled, interactable, and its own graphic (the raycast target), if any, is drawn.</summary>
+		internal static bool Usable(Selectable s) { return s && s.isActiveAndEnabled && s.interactable && s.GetComponent<Graphic>()?.enabled != false; }
 
 		/// <summary>Presses the button if it can be pressed; returns whether it was.</summary>
 		internal static bool Click(Button b)
