@@ -172,7 +172,7 @@ namespace Example
 			GameMapManager maps = UnityEngine.Object.FindObjectOfType<GameMapManager>();
 			int scene = SceneManager.GetActiveScene().buildIndex;
 			if (maps == null || (scene != 1 && scene != 3)) return;
-			sb.AppendLine("map, row 12 at the top (B b h q brick full, 3/4, half, quarter; I i H Q iron; W water, T tree, ~ ice, E eagle, O black hole):");
+			sb.AppendLine("map, row 12 at the top (B b h q brick full, 3/4, half, quarter; I i H Q iron; W water, T tree, ~ ice, E eagle, O black hole; P p players 1 and 2, X enemy, $ treasure):");
 			for (int row = 12; row >= 0; row--)
 			{
 				char[] cells = new char[13];
