@@ -40,6 +40,9 @@ namespace Tests
 			string prefs = File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
 			Assert.Contains("IsSoundOpen=0", prefs);
 			Assert.Contains("IsShadowOpen=1", prefs);
+			FightTests.Play("1");
+			Assert.True(FightTests.Player.GetComponent<AudioSource>().mute);
+			Assert.True(FightingCamera.Instance.GetComponent<AudioSource>().mute);
 			Load(0);
 			Assert.False(Find<Toggle>("SoundToggle").isOn);
 			Assert.True(Find<Toggle>("ShadowToggle").isOn);
