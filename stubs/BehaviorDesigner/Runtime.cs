@@ -91,15 +91,6 @@ namespace BehaviorDesigner.Runtime
 		public SharedVariable GetVariable(string name) { Own(); return SharedVariable.Find(variables, name); }
 		public void SetVariable(string name, SharedVariable item) { Own(); SharedVariable.Add(variables, name, item, false); }
 		public void SetVariableValue(string name, object value) { Own(); SharedVariable.SetValue(variables, name, value); }
-		public List<SharedVariable> GetAllVariables() { Own(); return variables; }
-
-		public T FindTask<T>() where T : Task { return FindTasks<T>().Find(t => true); }
-		public List<T> FindTasks<T>() where T : Task
-		{
-			var found = new List<T>();
-			Each(root, t => { if (t is T x) found.Add(x); });
-			return found;
-		}
 
 		public void EnableBehavior()
 		{

@@ -22,8 +22,6 @@ namespace DG.Tweening
 
 		public static Sequence Sequence() { return new Sequence(); }
 
-		internal static int TweensOf(object target) { return Of(target, null); }
-
 		/// <summary>Applies op to every live tween of target (not those inside a sequence); returns their number.</summary>
 		internal static int Of(object target, Action<Tween> op)
 		{

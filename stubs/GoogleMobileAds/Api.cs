@@ -13,7 +13,7 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
-	public class AdFailedToLoadEventArgs : EventArgs { public string Message { get; set; } }
+	public class AdFailedToLoadEventArgs : EventArgs { }
 	public class CustomNativeEventArgs : EventArgs { }
 
 	public class RewardBasedVideoAd

@@ -31,7 +31,6 @@ namespace UnityEngine.AI
 			hasTarget = true;
 			return true;
 		}
-		public void ResetPath() { hasTarget = false; }
 
 		private static Vector3 Flat(Vector3 v) { v.y = 0; return v; }
 
@@ -65,7 +64,6 @@ namespace UnityEngine.AI
 	public struct NavMeshDataInstance
 	{
 		internal NavMeshData data;
-		public bool valid { get { return data != null && NavMesh.added.Contains(data); } }
 		public void Remove() { if (data != null) NavMesh.added.Remove(data); }
 	}
 
@@ -75,7 +73,7 @@ namespace UnityEngine.AI
 		public float agentRadius, agentHeight, agentSlope, agentClimb;
 	}
 
-	public enum NavMeshBuildSourceShape { Mesh, Terrain, Box, Sphere, Capsule, ModifierBox }
+	public enum NavMeshBuildSourceShape { Mesh }
 
 	public struct NavMeshBuildSource
 	{

@@ -30,8 +30,6 @@ namespace UnityEngine
 			LayerMask.names[index] = name;
 		}
 
-		public static string ResourcesFolder { get { return Resources.folder; } set { Resources.folder = value; } }
-
 		/// <summary>Sets persistentDataPath; the preferences are read again from there.</summary>
 		public static void SetDataPath(string path)
 		{

@@ -25,7 +25,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material sharedMaterial;
 		[NonSerialized] private bool ownMaterial;
 
@@ -150,8 +149,6 @@ namespace UnityEngine
 		}
 
 		public Color GetPixel(int x, int y) { return pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)]; }
-		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
-		public void Apply() { }
 
 		/// <summary>Host: loads a PNG (or other image) file; the texture is named after the file.</summary>
 		internal static Texture2D LoadPng(string path)

@@ -15,10 +15,7 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get { return FrameLength; } }
-		public static float unscaledTime { get { return realtimeSinceStartup; } }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount { get; private set; }
 
 		internal static void Advance()
@@ -30,7 +27,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Escape, Menu, Return, Space }
+	public enum KeyCode { Escape, Menu }
 
 	public static class Input
 	{
@@ -48,7 +45,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.Error.WriteLine(message); }
 		public static void LogException(Exception e) { Console.Error.WriteLine(e); }
 	}
@@ -93,7 +89,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public bool allowSceneActivation = true;
 	}
 
 	public static class Application
@@ -140,7 +135,6 @@ namespace UnityEngine
 			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllLines(FilePath, Values.Select(p => p.Key + "=" + p.Value));
 		}
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 	}
 
 	public class TextAsset : Object
@@ -165,7 +159,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ShadowQuality { Disable, HardOnly, All }
+	public enum ShadowQuality { Disable, All }
 
 	public static class QualitySettings
 	{
@@ -175,9 +169,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		internal static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		public int value;
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 		public static int NameToLayer(string layerName) { return names.IndexOf(layerName); }
 	}
 
