@@ -392,7 +392,7 @@ namespace UnityEngine
 			BuildingScene = true;
 			SceneBuilders[index]();
 			BuildingScene = false;
-			GameObject[] created = built.ToArray();
+			HashSet<GameObject> created = new HashSet<GameObject>(built);
 			built.Clear();
 			foreach (GameObject go in created) go.announcedActive = go.activeInHierarchy;
 			foreach (Behaviour b in behaviours.ToArray())

@@ -141,10 +141,9 @@ namespace UnityEngine
 			bool received = false;
 			foreach (Component c in components.ToArray())
 			{
-				var method = c.GetType().GetMethods(Engine.AnyInstance).FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length <= 1);
-				if (method == null || !(c is MonoBehaviour)) continue;
+				if (!(c is MonoBehaviour) || Engine.Method(c.GetType(), methodName) == null) continue;
 				received = true;
-				Engine.Call(c, method, method.GetParameters().Length == 0 ? null : new[] { value });
+				Engine.Send(c, methodName, value);
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
