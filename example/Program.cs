@@ -138,7 +138,8 @@ namespace Example
 			foreach (GameObject go in Host.Objects.Where(g => g.activeInHierarchy))
 			{
 				Text text = go.GetComponent<Text>();
-				if (text != null && text.enabled && (go.transform.parent == null || go.transform.parent.GetComponent<Button>() == null))
+				Button owner = go.transform.parent == null ? null : go.transform.parent.GetComponent<Button>();
+				if (text != null && text.enabled && (owner == null || owner.GetComponentInChildren<Text>() != text))
 					sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "text {0} \"{1}\" alpha {2:0.00}", go.name, text.text, text.color.a));
 				Button button = go.GetComponent<Button>();
 				if (button != null)

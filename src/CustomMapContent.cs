@@ -209,6 +209,7 @@ namespace TankMission
 					ChangeMap(newName);
 				});
 				buttons.Add(newName, oldButton);
+				customMaps[customMaps.IndexOf(oldName)] = newName;
 				currentMapName = newName;
 				mapNameInputField.text = newName;
 				return true;

@@ -80,6 +80,16 @@ namespace Tests
 			Run("type MapNameInputField a");
 			Assert.Equal("c", UnityEngine.Object.FindObjectOfType<CustomMapContent>().GetCurrentMapName());
 			Assert.True(File.Exists(MapFile("c")));
+			Run("click b");
+			Host.Wait(1);
+			Run("type MapNameInputField c");
+			Assert.Equal("b", UnityEngine.Object.FindObjectOfType<CustomMapContent>().GetCurrentMapName());
+			Assert.True(File.Exists(MapFile("b")));
+			Host.FillRewardAd();
+			Host.Frame();
+			Run("click AddMapButton");
+			Host.Frame();
+			Assert.Equal("自定义 1", Field());
 
 			Run("click DeleteCustomMapButton");
 			Assert.NotNull(Find<Transform>("ConfirmDeletePanel"));
