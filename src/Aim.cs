@@ -4,9 +4,6 @@ using BehaviorDesigner.Runtime;
 
 namespace TankMission
 {
-    /// <summary>
-    /// A missing target ends the task with Success, not Failure.
-    /// </summary>
     [TaskDescription("坦克炮塔朝向目标，目标消失返回任务失败")]
     [TaskIcon("Assets/Behavior Designer Movement/Editor/Icons/{SkinColor}RotateTowardsIcon.png")]
     public class Aim : Action
@@ -28,7 +25,7 @@ namespace TankMission
         {
             if (target == null || target.Value == null)
             {
-                return TaskStatus.Success;
+                return TaskStatus.Failure;
             }
 
             // rotate towards the target

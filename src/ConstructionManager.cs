@@ -224,7 +224,10 @@ namespace TankMission
 
 		public void OnCustomMapNameEndEdit(string name)
 		{
-			customMapContent.RenameMap(name);
+			if (!customMapContent.RenameMap(name))
+			{
+				customMapContent.mapNameInputField.text = customMapContent.GetCurrentMapName();
+			}
 		}
 
 		public void OnAddCustomMapButtonClick()

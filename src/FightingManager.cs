@@ -323,6 +323,7 @@ namespace TankMission
                 {
                     if (player1Life <= 0 && player1.GetComponent<Healthy>().CurrentHealthy <= 0)
                     {
+                        hasLose = true;
                         Lose(false);
                     }
                     else
@@ -706,7 +707,11 @@ namespace TankMission
         {
             fightingUIManager.ShowPlayer2Disconnect();
             // If player 1 has no lives left, nobody can keep playing once player 2 leaves.
-            if (player1Life <= 0) Lose(false);
+            if (player1Life <= 0)
+            {
+                hasLose = true;
+                Lose(false);
+            }
         }
         // stop wait player2.
         public void StopWaitPlayer2()

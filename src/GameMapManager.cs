@@ -63,7 +63,12 @@ public class GameMapManager : MonoBehaviour {
 
     public void BuildForFighting(MapElement[,] map)
     {
-
+        // 上一场战斗的铁墙父级及其动画
+        if (ironWallParent)
+        {
+            ironWallParent.transform.DOKill();
+            Destroy(ironWallParent);
+        }
         ironWallParent = Instantiate(ironWallParentPrefab);
         ironWallParent.transform.parent = objectParent.transform;
         // The iron wall tween is built paused and kept alive so the same tween can be played

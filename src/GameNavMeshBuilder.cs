@@ -43,15 +43,16 @@ namespace TankMission
 
             InitBuildSettings();
         }
+        private Coroutine autoBuild;
         private void OnEnable()
         {
             // The nav mesh is rebuilt right away and then every updateDeltaTime scaled seconds, so
             // rebuilds stop while timeScale is 0.
-            StartCoroutine(AutoBuild());
+            autoBuild = StartCoroutine(AutoBuild());
         }
         private void OnDisable()
         {
-            StopCoroutine(AutoBuild());
+            StopCoroutine(autoBuild);
             m_Instance.Remove();
         }
         IEnumerator AutoBuild()
@@ -75,6 +76,7 @@ namespace TankMission
 
             if (asyncUpdate)
             {
+                Collect();
                 StartCoroutine(AsyncUpdate());
             }
             else

@@ -24,7 +24,8 @@ namespace TankMission
 
         private void Start()
         {
-            // Turns the tile off when there is no FightingManager.
+            // Turns the tile off when there is no FightingManager; the triggers check enabled, as
+            // they still reach a disabled component.
             if (FightingManager.Instance == null)
             {
                 enabled = false;
@@ -35,7 +36,7 @@ namespace TankMission
         private void OnTriggerEnter(Collider other)
         {
             // Only the host counts contacts. Player clients learn about drag through the RPCs.
-            if (!FightingManager.Instance.isHost)
+            if (!enabled || !FightingManager.Instance.isHost)
                 return;
             string tag = other.tag;
             GameObject go = other.gameObject;
@@ -54,7 +55,7 @@ namespace TankMission
 
         private void OnTriggerExit(Collider other)
         {
-            if (!FightingManager.Instance.isHost)
+            if (!enabled || !FightingManager.Instance.isHost)
                 return;
             string tag = other.tag;
             GameObject go = other.gameObject;

@@ -38,12 +38,12 @@ namespace TankMission
 
         IEnumerator Connect()
         {
-            // Real-time waits are unaffected by timeScale. If no client is running after a second,
-            // it tries once more.
+            // Real-time waits are unaffected by timeScale. If the client has not connected after a
+            // second, it tries once more.
             yield return new WaitForSecondsRealtime(0.2f);
             NetworkManager.singleton.StartClient();
             yield return new WaitForSecondsRealtime(1f);
-            if (!isClient)
+            if (!NetworkManager.singleton.IsClientConnected())
             {
                 NetworkManager.singleton.StartClient();
             }

@@ -54,8 +54,8 @@ namespace TankMission
 
         public override void OnClientDisconnect(NetworkConnection conn)
         {
-            // The flag ensures only one reconnect wait runs at a time. It is cleared only after
-            // the client is stopped, just before returning to the start scene.
+            // The flag ensures only one reconnect wait runs at a time. It is cleared when the wait
+            // ends.
             if (hasDisconnect)
                 return;
             hasDisconnect = !hasDisconnect;
@@ -77,6 +77,7 @@ namespace TankMission
                     GameSceneManager.Instance.LoadStartScene();
                 }
             }
+            hasDisconnect = false;
         }
 
         public override void OnServerDisconnect(NetworkConnection conn)

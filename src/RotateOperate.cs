@@ -42,6 +42,7 @@ namespace TankMission
 		/// 旋转到下一个状态
 		/// </summary>
 		private void RotateToNext() {
+			UpdateTGOInstance();
 			currentMap[row, col].rotation = tankGameObject.Rotate();
 		}
 		

@@ -54,6 +54,7 @@ namespace TankMission
 			{
 				Destroy(trackMeshInstance);
 			}
+			Destroy(trackMesh);
 		}
 
 		/// <summary>
@@ -130,6 +131,11 @@ namespace TankMission
 			uvY = uvY ^ 1;
 			//新添加三角形
 			int start = m_vertices.Count;
+			// 带子清空后，这一对点只作为新带子的起边
+			if (start < 4)
+			{
+				return;
+			}
 			m_triangles.Add(start - 2);
 			m_triangles.Add(start - 3);
 			m_triangles.Add(start - 4);

@@ -21,8 +21,8 @@ namespace TankMission
 
 		private void Start()
 		{
-			// The parent's height is the centre of the bob, raised by yOffset.
-			floatOriginY = transform.parent.localPosition.y + yOffset;
+			// The surface's own starting height is the centre of the bob, raised by yOffset.
+			floatOriginY = transform.localPosition.y + yOffset;
 			// A random start phase so water tiles are out of step.
 			angle = Random.Range(-Mathf.PI, Mathf.PI);
 		}

@@ -293,6 +293,16 @@ namespace Tests
 			Assert.Equal(Tools.GetRotationPos(Rotation.D), pieces[1].localPosition);
 			Run("click RedoButton");
 			Assert.Equal(Rotation.A, Cell(4, 4).rotation);
+
+			// A redone turn turns the piece that a redone create put back.
+			Tap(6, 6);
+			int made = (int)Cell(6, 6).rotation;
+			Tap(6, 6);
+			for (int i = 0; i < 2; i++) Run("click UndoButton");
+			Assert.Equal(ObjectType.Empty, Cell(6, 6).type);
+			for (int i = 0; i < 2; i++) Run("click RedoButton");
+			Tap(6, 6);
+			Assert.Equal((Rotation)((made + 2) % 6), Cell(6, 6).rotation);
 		}
 	}
 }

@@ -78,7 +78,7 @@ namespace Tests
 			Assert.Contains(TaskStatus.Running, status);
 			Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(turret.eulerAngles.y, 0)), 0, 30);
 			aim.target = new SharedGameObject();
-			Assert.Equal(TaskStatus.Success, aim.OnUpdate());
+			Assert.Equal(TaskStatus.Failure, aim.OnUpdate());
 
 			var alive = new IsAlive { target = target };
 			alive.OnStart();

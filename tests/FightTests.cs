@@ -174,6 +174,7 @@ namespace Tests
 			Assert.True(Find<FightingCamera>("FightingCamera").GetComponent<AudioSource>().isPlaying);
 			eagle.TakeDamage(Hurt(60, TankType.Enemy1));
 			Assert.False(eagle.gameObject.activeInHierarchy);
+			Assert.Contains(Object.FindObjectsOfType<Explosion>(), e => Vector3.Distance(e.transform.position, eagle.transform.position) < 0.01f);
 			Host.Wait(1.2f);
 			Assert.Equal("GAME OVER", Text("WinOrLoseText"));
 		}
@@ -417,6 +418,12 @@ namespace Tests
 			Assert.Same(sources, Host.NavMeshSources);
 			Host.Wait(1);
 			Assert.NotSame(sources, Host.NavMeshSources);
+			Host.Wait(3);
+			GameNavMeshBuilder.Instance.enabled = false;
+			GameNavMeshBuilder.Instance.enabled = true;
+			sources = Host.NavMeshSources;
+			Host.Wait(9);
+			Assert.Same(sources, Host.NavMeshSources);
 		}
 
 		[Fact]
@@ -444,6 +451,11 @@ namespace Tests
 			Assert.True(trail.vertices.Length > 40);
 			Host.Wait(6);
 			Assert.Empty(trail.vertices);
+			Run("stick move 1 0");
+			Host.Wait(0.5f);
+			Run("release move");
+			Assert.NotEmpty(trail.triangles);
+			Assert.All(trail.triangles, i => Assert.InRange(i, 0, trail.vertices.Length - 1));
 
 			Explosion blast = Object.Instantiate(Scenes.ExplosionPrefab, new Vector3(5, 1, 30), Quaternion.identity).GetComponent<Explosion>();
 			Host.Wait(4.5f);

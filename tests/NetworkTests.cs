@@ -34,6 +34,18 @@ namespace Tests
 			Host.Wait(5f);
 			Assert.Equal(0, Scene);
 			Assert.False(NetworkManager.singleton.isNetworkActive);
+
+			// Left for the menu before the failed connection's wait ended: the next join still returns.
+			Run("click JoinButton");
+			Run("broadcast 127.0.0.1");
+			Host.Wait(1.5f);
+			Run("click PauseButton");
+			Run("click MenuButton");
+			Host.Wait(3f);
+			Run("click JoinButton");
+			Run("broadcast 127.0.0.1");
+			Host.Wait(8f);
+			Assert.Equal(0, Scene);
 		}
 
 		[Fact]
