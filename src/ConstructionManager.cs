@@ -224,10 +224,7 @@ namespace TankMission
 
 		public void OnCustomMapNameEndEdit(string name)
 		{
-			if (!customMapContent.RenameMap(name))
-			{
-				customMapContent.mapNameInputField.text = customMapContent.GetCurrentMapName();
-			}
+			customMapContent.RenameMap(name);
 		}
 
 		public void OnAddCustomMapButtonClick()

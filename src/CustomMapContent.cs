@@ -191,7 +191,7 @@ namespace TankMission
 		public bool RenameMap(string newName)
 		{
 			// A name that already exists is refused and false is returned, so the file and buttons
-			// stay unchanged.
+			// stay unchanged and the field shows the current name again.
 			if (!customMaps.Contains(newName))
 			{
 				//文件重命名
@@ -215,6 +215,7 @@ namespace TankMission
 				return true;
 			}
 
+			mapNameInputField.text = currentMapName;
 			return false;
 		}
 
