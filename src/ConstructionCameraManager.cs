@@ -30,8 +30,8 @@ namespace TankMission
 		/// <summary>
 		/// Pan limits match the map width (32.5); minX and minZ stay 0, the map origin.
 		/// </summary>
-		private readonly float maxX = 32.5f;
-		private readonly float maxZ = 32.5f;
+		private readonly float maxX = Config.MAP_WIDTH;
+		private readonly float maxZ = Config.MAP_WIDTH;
 		private readonly float minX;
 		private readonly float minZ;
 		private Vector3 defaultPosition;

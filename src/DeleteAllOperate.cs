@@ -7,7 +7,7 @@ namespace TankMission
         /// <summary>
         /// Sized for a 13x13 grid; a larger currentMap would only be partly saved.
         /// </summary>
-        private MapElement[,] oldMap = new MapElement[13, 13];
+        private MapElement[,] oldMap = new MapElement[Config.MAP_LENGTH, Config.MAP_LENGTH];
 
         public DeleteAllOperate()
         {

@@ -48,7 +48,7 @@ namespace TankMission
 				if (collider.tag != TankTag.Enemy.ToString () && !hasDamageObjects.Contains (collider.gameObject))
 				{
 					hasDamageObjects.Add (collider.gameObject);
-					collider.SendMessage ("TakeDamage", hurtInf, SendMessageOptions.DontRequireReceiver);
+					collider.SendMessage (Config.TAKE_DAMAGE, hurtInf, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 		}

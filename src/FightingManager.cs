@@ -565,13 +565,13 @@ namespace TankMission
             int nextStage = GetNextStage();
             // The stored unlock stage only ever rises. It never goes past classicalMapCount, so
             // winning stage 35 computes 36 and stores nothing.
-            if (nextStage <= PlayerPrefs.GetInt("ClassicalMapUnlockStage", 1))
+            if (nextStage <= PlayerPrefs.GetInt(Config.CLASSICAL_MAP_UPLOCK_STAGE_KEY, 1))
                 return;
 
             if (nextStage <= classicalMapCount)
             {
                 // 设置解锁标志
-                PlayerPrefs.SetInt("ClassicalMapUnlockStage", nextStage);
+                PlayerPrefs.SetInt(Config.CLASSICAL_MAP_UPLOCK_STAGE_KEY, nextStage);
             }
         }
         private bool IsNextStageUnlock()
@@ -579,7 +579,7 @@ namespace TankMission
             // The result is cached per load and cleared in Loading.
             if (isNextStageUnlock == null)
             {
-                int unlockStage = PlayerPrefs.GetInt("ClassicalMapUnlockStage", 1);
+                int unlockStage = PlayerPrefs.GetInt(Config.CLASSICAL_MAP_UPLOCK_STAGE_KEY, 1);
                 int nextStage = GetNextStage();
                 isNextStageUnlock = unlockStage >= nextStage;
             }

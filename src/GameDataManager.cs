@@ -14,7 +14,7 @@ namespace TankMission
         {
             // Maps are always 13 by 13 cells, stored row by row with two bytes per cell (type then
             // rotation), so a file holds 338 bytes.
-            MapElement[,] map = new MapElement[13, 13];
+            MapElement[,] map = new MapElement[Config.MAP_LENGTH, Config.MAP_LENGTH];
 
             if (mapType == MapType.Custom)//read from file
             {

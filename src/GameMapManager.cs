@@ -13,8 +13,8 @@ namespace TankMission
 /// </summary>
 public class GameMapManager : MonoBehaviour {
 
-    public MapElement[,] currentMap = new MapElement[13, 13];
-    public GameObject[,] currentMapInstances = new GameObject[13, 13];
+    public MapElement[,] currentMap = new MapElement[Config.MAP_LENGTH, Config.MAP_LENGTH];
+    public GameObject[,] currentMapInstances = new GameObject[Config.MAP_LENGTH, Config.MAP_LENGTH];
     private static GameMapManager instance = null;
     private TankGameObjectFactory tankGameObjectFactory;
 
@@ -108,7 +108,7 @@ public class GameMapManager : MonoBehaviour {
     }
     public MapElement[,] getTestMap()
     {
-        MapElement[,] map = new MapElement[13, 13];
+        MapElement[,] map = new MapElement[Config.MAP_LENGTH, Config.MAP_LENGTH];
         for (int i = 0; i < map.GetLength(0); i++)
         {
             for (int j = 0; j < map.GetLength(1); j++)

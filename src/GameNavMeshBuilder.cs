@@ -133,7 +133,7 @@ namespace TankMission
             {
                 // Only meshes on the "NavMesh" layer are used. If that layer does not exist,
                 // NameToLayer returns -1 and nothing matches.
-                if (filters[i].gameObject.layer == LayerMask.NameToLayer("NavMesh"))
+                if (filters[i].gameObject.layer == LayerMask.NameToLayer(Config.NAV_MESH))
                 {
                     m_Meshes.Add(filters[i]);
                 }

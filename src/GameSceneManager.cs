@@ -42,12 +42,12 @@ namespace TankMission
         {
             // -1 marks a missing key: shadows start off and sound starts on the first time the
             // game runs, and the chosen values are then stored.
-            int isShadowOpen = PlayerPrefs.GetInt("IsShadowOpen",-1);
+            int isShadowOpen = PlayerPrefs.GetInt(Config.SHADOW_OPEN_KEY,-1);
             if (isShadowOpen == -1)
             {
-                PlayerPrefs.SetInt("IsShadowOpen", 0);
+                PlayerPrefs.SetInt(Config.SHADOW_OPEN_KEY, Config.DISABLE);
                 QualitySettings.shadows = ShadowQuality.Disable;
-            }else if (isShadowOpen == 1)
+            }else if (isShadowOpen == Config.OPEN)
             {
                 QualitySettings.shadows = ShadowQuality.All;
             }
@@ -55,13 +55,13 @@ namespace TankMission
             {
                 QualitySettings.shadows = ShadowQuality.Disable;
             }
-            int isSoundOpen=PlayerPrefs.GetInt("IsSoundOpen",-1);
+            int isSoundOpen=PlayerPrefs.GetInt(Config.SOUND_OPEN_KEY,-1);
             if (isSoundOpen == -1)
             {
-                PlayerPrefs.SetInt("IsSoundOpen", 1);
+                PlayerPrefs.SetInt(Config.SOUND_OPEN_KEY, Config.OPEN);
                 Config.openSound = true;
             }
-            else if (isSoundOpen == 1)
+            else if (isSoundOpen == Config.OPEN)
             {
                 Config.openSound = true;
             }

@@ -60,16 +60,16 @@ public class MapGenerator : MonoBehaviour
     {
         // Row i grows with pixel y, and GetPixel's y starts at the bottom, so row 0 is the bottom
         // of the picture, where SetBase puts the base.
-        MapElement[,] map = new MapElement[13, 13];
+        MapElement[,] map = new MapElement[Config.MAP_LENGTH, Config.MAP_LENGTH];
         Color[] TopleftToBottomRightColors = new Color[4];
         //图片位置调整到23，14开始。
         int x;
         int y;
         bool hasSet=false;
         //开始循环替换图片
-        for (int i = 0; i < 13; i++)
+        for (int i = 0; i < Config.MAP_LENGTH; i++)
         {
-            for (int j = 0; j < 13; j++)
+            for (int j = 0; j < Config.MAP_LENGTH; j++)
             {
                 hasSet=false;
                 //1map的左上角元素的左上角点

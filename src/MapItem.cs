@@ -24,7 +24,7 @@ public class MapItem : MonoBehaviour
     void Start()
     {
         // Stages up to the stored unlock value are open, and stage 1 is open on a first run.
-        isLock =  PlayerPrefs.GetInt("ClassicalMapUnlockStage",1)<map;
+        isLock =  PlayerPrefs.GetInt(Config.CLASSICAL_MAP_UPLOCK_STAGE_KEY,1)<map;
 
         lockTran.gameObject.SetActive(isLock);
         button.interactable = !isLock;

@@ -90,13 +90,13 @@ namespace TankMission
             switch (tankType)
             {
                 case TankType.Enemy1:
-                    return enemys[0];
+                    return enemys[Config.ENEMY_1];
                 case TankType.FastEnemy:
-                    return enemys[1];
+                    return enemys[Config.FAST_ENEMY];
                 case TankType.FollowEnemy:
-                    return enemys[2];
+                    return enemys[Config.FOLLOW_ENEMY];
                 case TankType.StrongEnemy:
-                    return enemys[3];
+                    return enemys[Config.STRONG_ENEMY];
                 default:
                     return null;
             }

@@ -39,7 +39,7 @@ namespace TankMission
 				{
 					hasDamageObjects.Add (collider.gameObject);
                     //向子弹打中的游戏对象发送伤害信息，不要求有接收者
-					collider.SendMessage ("TakeDamage", hurtInf, SendMessageOptions.DontRequireReceiver);
+					collider.SendMessage (Config.TAKE_DAMAGE, hurtInf, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 		}

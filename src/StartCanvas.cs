@@ -220,19 +220,19 @@ namespace TankMission
 		public void OnSoundToggle(bool isOpen)
 		{
 			Config.openSound = isOpen;
-			PlayerPrefs.SetInt("IsSoundOpen", isOpen ? 1 : 0);
+			PlayerPrefs.SetInt(Config.SOUND_OPEN_KEY, isOpen ? Config.OPEN : Config.DISABLE);
 		}
 
 		public void OnShadowToggle(bool isOpen)
 		{
 			if (isOpen)
 			{
-				PlayerPrefs.SetInt("IsShadowOpen", 1);
+				PlayerPrefs.SetInt(Config.SHADOW_OPEN_KEY, Config.OPEN);
 				QualitySettings.shadows = ShadowQuality.All;
 			}
 			else
 			{
-				PlayerPrefs.SetInt("IsShadowOpen", 0);
+				PlayerPrefs.SetInt(Config.SHADOW_OPEN_KEY, Config.DISABLE);
 				QualitySettings.shadows = ShadowQuality.Disable;
 			}
 		}

@@ -30,7 +30,7 @@ namespace TankMission
 			GameObject go = new GameObject($"{row}, {col}__{tgo.rotation}__{t}");
 			// Relies on ObjectType names equalling class names, and the cast yields null if the
 			// type is not a TankGameObject.
-			TankGameObject tankGameObject = go.AddComponent(Type.GetType("TankMission."+t)) as TankGameObject;
+			TankGameObject tankGameObject = go.AddComponent(Type.GetType(Config.GAME_NAMESPACE + "." + t)) as TankGameObject;
 			tankGameObject.Init(row, col);
 			tankGameObject.Instantiate(GetPrefab(t), tgo.rotation);
 			return go;
