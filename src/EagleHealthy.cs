@@ -59,7 +59,7 @@ namespace TankMission
         [ClientRpc]
         public void RpcDestroyed()
         {
-            GameObject e = Instantiate(explosion, transform.position, Quaternion.identity);
+            Instantiate(explosion, transform.position, Quaternion.identity);
             gameObject.SetActive(false);
             // Only the host reports the loss, so EagleDestroyed runs once and not once per client.
             if (FightingManager.Instance.isHost)

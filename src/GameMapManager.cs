@@ -116,8 +116,8 @@ public class GameMapManager : MonoBehaviour {
                 if (Random.Range(0, 2) == 1)
                 {
                     //不产生水
-                    map[i, j].type =(ObjectType)(byte) Random.Range(2, 13);
-                    map[i, j].rotation = (Rotation)(byte)Random.Range(0, 4);
+                    map[i, j].type =(ObjectType)Random.Range(2, 13);
+                    map[i, j].rotation = (Rotation)Random.Range(0, 4);
                 }
 
 

@@ -139,7 +139,7 @@ public class MapGenerator : MonoBehaviour
                                             // The rotation is the index of the single brick
                                             // corner, e.g. a brick only at bottom-right gives
                                             // rotation 2.
-                                            map[i, j].rotation = (Rotation)(byte)ci;
+                                            map[i, j].rotation = (Rotation)ci;
                                         }
                                     }
                                     hasSet = true;
@@ -155,7 +155,7 @@ public class MapGenerator : MonoBehaviour
                                             // top-left plus bottom-left wraps around to index 3.
                                             if (TopleftToBottomRightColors[(ci+1)<4?(ci+1):0] == brickInClassicMap)
                                             {
-                                                map[i, j].rotation = (Rotation)(byte)ci;
+                                                map[i, j].rotation = (Rotation)ci;
                                                 hasSet = true;
                                             }
                                         }
@@ -189,7 +189,7 @@ public class MapGenerator : MonoBehaviour
                                     // e.g. a missing top-right (1) gives rotation 2.
                                     if (TopleftToBottomRightColors[(ci-1)<0?3:(ci-1)] != brickInClassicMap)
                                     {
-                                        map[i, j].rotation = (Rotation)(byte)ci;
+                                        map[i, j].rotation = (Rotation)ci;
                                         hasSet = true;
                                     }
                                 }
@@ -217,7 +217,7 @@ public class MapGenerator : MonoBehaviour
                                     {
                                         if (TopleftToBottomRightColors[ci] == IronInClassicMap)
                                         {
-                                            map[i, j].rotation = (Rotation)(byte)ci;
+                                            map[i, j].rotation = (Rotation)ci;
                                         }
                                     }
                                     hasSet = true;
@@ -230,7 +230,7 @@ public class MapGenerator : MonoBehaviour
                                         {
                                             if (TopleftToBottomRightColors[(ci+1)<4?(ci+1):0] == IronInClassicMap)
                                             {
-                                                map[i, j].rotation = (Rotation)(byte)ci;
+                                                map[i, j].rotation = (Rotation)ci;
                                                 hasSet = true;
                                             }
                                         }
@@ -260,7 +260,7 @@ public class MapGenerator : MonoBehaviour
                                 {
                                     if (TopleftToBottomRightColors[(ci-1)<0?3:(ci-1)] != IronInClassicMap)
                                     {
-                                        map[i, j].rotation = (Rotation)(byte)ci;
+                                        map[i, j].rotation = (Rotation)ci;
                                         hasSet = true;
                                     }
                                 }

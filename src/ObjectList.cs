@@ -86,7 +86,7 @@ namespace TankMission
 				for (int j = 0; j < uiObjects.Length; j++) 
 				{
                     //在当前物体下生成所有的东西
-					GameObject go = (GameObject)Instantiate (uiObjects[j], transform, false);
+					GameObject go = Instantiate (uiObjects[j], transform, false);
 					go.transform.localRotation = objectRotation;//物体旋转
 					go.transform.localPosition = vec;//物体位置
 					vec.x += OBJECTS_SPACE;//x轴上的偏移量

@@ -214,7 +214,7 @@ namespace TankMission
         /// </summary>
         private void Fire()
         {
-            if (!reloading && tankTurret.gameObject.activeInHierarchy)
+            if (!reloading && tankTurret.activeInHierarchy)
             {
                 // Set before the volley starts, so the reload timer runs alongside it. Three
                 // shells at 0.1 s spacing finish 0.2 s into a 1.0 s reload.

@@ -280,7 +280,7 @@ namespace TankMission
             if (targetTrea == TreasureType.Pistol && Random.Range(0, getPistolRate) > 0)
             {
                 targetTrea = TreasureType.Star;
-                treaY = 5;
+                treaY = (int)TreasureType.Star;
             }
 
             float targetUvY = treaY * 0.125f;

@@ -34,8 +34,7 @@ namespace TankMission
 			if (tankGameObject is BrickHalf || tankGameObject is IronHalf) { tankGameObject.Rotate(); tankGameObject.Rotate(); }
 			// Three forward steps equal one step back for four states; halves cycle through six, so
 			// they take five.
-			Rotation newRotation = tankGameObject.Rotate();
-			currentMap[row, col].rotation = newRotation;
+			currentMap[row, col].rotation = tankGameObject.Rotate();
 		}
 		
 		/// <summary>

@@ -99,7 +99,7 @@ namespace TankMission
 			soundToggleComponent.isOn = Config.openSound;
 			// The shadow toggle shows on only for ShadowQuality.All, so any other shadow level
 			// reads as off.
-			shadowToggleComponent.isOn = QualitySettings.shadows == ShadowQuality.All ? true : false;
+			shadowToggleComponent.isOn = QualitySettings.shadows == ShadowQuality.All;
 		}
 		
 		private void InitTweens()

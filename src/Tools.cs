@@ -46,7 +46,7 @@ namespace TankMission
 		public static Rotation GetNextRotation(Rotation currentrotation, int rotationCount = 4)
 		{
 			int nextRotation = (byte)currentrotation < rotationCount - 1 ? (byte)currentrotation + 1 : 0;
-			return (Rotation)(byte)nextRotation;
+			return (Rotation)nextRotation;
 		}
 
 		/// <summary>

@@ -76,7 +76,7 @@ namespace TankMission
                 GameObject treasure = Instantiate(treasuresPre[i]);
                 treasure.GetComponent<Treasure>().index = i;
                 treasuresInstance.Add(treasure);
-                int number = (int)treasure.GetComponent<Treasure>().priority;
+                int number = treasure.GetComponent<Treasure>().priority;
                 // Each index is added priority times; weights 3 and 1 give odds of 3 to 1.
                 // Priority 0 never drops.
                 for (int j = 0; j < number; j++)
@@ -119,8 +119,7 @@ namespace TankMission
             // Only one instance per type exists; a second drop of the same type moves the existing
             // one.
             treasuresInstance[treaIndex].SetActive(true);
-            var trans = treasuresInstance[treaIndex].transform;
-            trans.position = startPos;
+            treasuresInstance[treaIndex].transform.position = startPos;
             treasuresInstance[treaIndex].transform.DOMoveX(pos.x, treaMoveDuration);
             treasuresInstance[treaIndex].transform.DOMoveZ(pos.z, treaMoveDuration);
             // Rises to treaJumpHight in the first 40% of the time, then falls to ground in the

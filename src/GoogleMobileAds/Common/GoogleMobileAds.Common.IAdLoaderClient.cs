@@ -10,10 +10,10 @@ using GoogleMobileAds.Api;
     public interface IAdLoaderClient
     {
         
-        event System.EventHandler<GoogleMobileAds.Api.AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         
-        event System.EventHandler<GoogleMobileAds.Api.CustomNativeEventArgs> OnCustomNativeTemplateAdLoaded;
+        event EventHandler<CustomNativeEventArgs> OnCustomNativeTemplateAdLoaded;
         
-        void LoadAd(GoogleMobileAds.Api.AdRequest request);
+        void LoadAd(AdRequest request);
     }
 }
