@@ -136,13 +136,13 @@ namespace TankMission
                 }
                 var targetRotate = Quaternion.LookRotation(basePos - transform.position);
                 transform.rotation = Quaternion.Lerp(transform.rotation, targetRotate, Time.deltaTime * lookBaseSpeed);  
-                var lerp = transform.localPosition;
-                var target = lerp;
+                var localPosition = transform.localPosition;
+                var target = localPosition;
                 target.y = rotateBaseHight;
                 target.z = rotateBaseDistance;    
                 // The extra 0.1 factor slows this a lot: with defaults, each second covers only
                 // about 1% toward height 15 and distance 8.
-                transform.localPosition = Vector3.Lerp(lerp, target, Time.deltaTime * rotateBasePosSpeed * 0.1f); 
+                transform.localPosition = Vector3.Lerp(localPosition, target, Time.deltaTime * rotateBasePosSpeed * 0.1f); 
                 // Yaw advances rotateBaseAngleSpeed degrees per second; 15 gives a full orbit in
                 // 24s.
                 transform.parent.rotation = Quaternion.Euler(new Vector3(0, transform.parent.rotation.eulerAngles.y + Time.deltaTime * rotateBaseAngleSpeed, 0));    

@@ -161,16 +161,16 @@ public class GameMapManager : MonoBehaviour {
     public GameObject InstantiateObject(MapElement mapElement, int row, int col)
     {
         //写到工厂中，工厂得到的时候实例化
-        GameObject instance = tankGameObjectFactory.Create(mapElement, row, col);
-        if (instance)
+        GameObject createdObject = tankGameObjectFactory.Create(mapElement, row, col);
+        if (createdObject)
         {
-            instance.transform.position = Tools.GetPosition(row, col);
-            instance.transform.parent = objectParent.transform;
+            createdObject.transform.position = Tools.GetPosition(row, col);
+            createdObject.transform.parent = objectParent.transform;
         }
         // A factory result of null still gets stored, so the cell reads as having no object.
-        currentMapInstances[row, col] = instance;
+        currentMapInstances[row, col] = createdObject;
         currentMap[row, col] = mapElement;
-        return instance;
+        return createdObject;
     }
 
     /// <summary>

@@ -220,12 +220,12 @@ namespace TankMission
 			// Hidden panels skip the animation so the object stays in its list slot.
 			if (selectingObject && !isHide)
 			{
-				float dirstedDelta = Time.deltaTime;//两帧间隔时间
+				float deltaTime = Time.deltaTime;//两帧间隔时间
                 //选中的物体绕y轴自转
-                selectingObject.transform.Rotate(0f, rotateSpeed * dirstedDelta, 0f, Space.World);
+                selectingObject.transform.Rotate(0f, rotateSpeed * deltaTime, 0f, Space.World);
 				selectingObject.transform.localPosition = Vector3.Lerp (selectingObject.transform.localPosition,
-					showPosition, showSpeed * dirstedDelta);
-				selectingObject.transform.localScale = Vector3.Lerp (selectingObject.transform.localScale, showScale, showSpeed * dirstedDelta);
+					showPosition, showSpeed * deltaTime);
+				selectingObject.transform.localScale = Vector3.Lerp (selectingObject.transform.localScale, showScale, showSpeed * deltaTime);
 			}
 		}
 

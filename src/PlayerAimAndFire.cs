@@ -53,7 +53,7 @@ namespace TankMission
 
         PlayerHandler player;
         
-        private Tween t1, t2, t3;
+        private Tween reloadFillTween, reloadBGTween, reloadOutlineTween;
 
         private void Awake()
         {
@@ -299,15 +299,15 @@ namespace TankMission
             reloadOutlineImage.enabled = false;
             
             // 准备动画
-            t1 = reloadFillImage.DOFade(0, reloadAnimationDuration).SetEase(Ease.InQuad).SetAutoKill(false).Pause();
-            t2 = reloadBG.DOFade(0, reloadAnimationDuration).SetEase(Ease.InQuad).SetAutoKill(false).Pause();
+            reloadFillTween = reloadFillImage.DOFade(0, reloadAnimationDuration).SetEase(Ease.InQuad).SetAutoKill(false).Pause();
+            reloadBGTween = reloadBG.DOFade(0, reloadAnimationDuration).SetEase(Ease.InQuad).SetAutoKill(false).Pause();
             // From() makes the outline fade from full alpha to its set alpha.
-            t3 = reloadOutlineImage.DOFade(1, 0.2f).From().SetEase(Ease.InQuad).SetAutoKill(false).Pause();
+            reloadOutlineTween = reloadOutlineImage.DOFade(1, 0.2f).From().SetEase(Ease.InQuad).SetAutoKill(false).Pause();
             
             
-            // Only t1 has a completion callback. t2 runs for the same duration, so both finish
-            // together.
-            t1.OnComplete(OnAnimationComplete);
+            // Only reloadFillTween has a completion callback. reloadBGTween runs for the same
+            // duration, so both finish together.
+            reloadFillTween.OnComplete(OnAnimationComplete);
         }
 
         /// <summary>
@@ -318,9 +318,9 @@ namespace TankMission
             isReloadAnimation = false;
             
             // Rewinding restores the starting alphas so the next reload fades from full again.
-            t1.Rewind();
-            t2.Rewind();
-            t3.Rewind();
+            reloadFillTween.Rewind();
+            reloadBGTween.Rewind();
+            reloadOutlineTween.Rewind();
             
             // 隐藏圆环图片
             reloadBG.enabled = false;
@@ -334,9 +334,9 @@ namespace TankMission
         void PlayHideImageAnimation()
         {
             reloadOutlineImage.enabled = true;
-            t1.Play();
-            t2.Play();
-            t3.Play();
+            reloadFillTween.Play();
+            reloadBGTween.Play();
+            reloadOutlineTween.Play();
             isReloadAnimation = true;
         }
 

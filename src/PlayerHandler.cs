@@ -481,8 +481,8 @@ namespace TankMission
             // Used as an impulse, so the velocity change is bulletForce divided by the bullet's
             // mass. For example, a unit forward vector with force 14 on a 1 kg body gives speed
             // 14.
-            Vector3 velocity = forward * bulletForce;
-            rigidbody.AddForce(velocity, ForceMode.Impulse);
+            Vector3 impulse = forward * bulletForce;
+            rigidbody.AddForce(impulse, ForceMode.Impulse);
             bullet.PlayeFire();
         }
         /// <summary>
@@ -561,15 +561,15 @@ namespace TankMission
         /// <summary>
         /// 更新玩家剩余生命值显示（客户端调用）
         /// </summary>
-        /// <param name="player1"></param>
-        /// <param name="player2"></param>
+        /// <param name="player1Life"></param>
+        /// <param name="player2Life"></param>
         [ClientRpc]
-        public void RpcUpdatePlayerLifeShow(int player1, int player2)
+        public void RpcUpdatePlayerLifeShow(int player1Life, int player2Life)
         {
             // The post-decrement compares the received value but passes the value minus one. For
             // example, 3 shows 2, while 1, 0 or a negative number shows 0.
-            FightingUIManager.Instance.SetPlayer1Life(player1-- > 0 ? player1 : 0);
-            FightingUIManager.Instance.SetPlayer2Life(player2-- > 0 ? player2 : 0);
+            FightingUIManager.Instance.SetPlayer1Life(player1Life-- > 0 ? player1Life : 0);
+            FightingUIManager.Instance.SetPlayer2Life(player2Life-- > 0 ? player2Life : 0);
         }
         /// <summary>
         /// 更新敌人的剩余数量（客户端调用）

@@ -87,9 +87,9 @@ namespace TankMission
         private bool canMoveForward()
         {
             // 判断当前朝向与摇杆朝向是否相差角度大于 maxAngleDelta
-            float currentA = transform.rotation.eulerAngles.y;
+            float currentAngle = transform.rotation.eulerAngles.y;
             // DeltaAngle wraps around. Facing 350° with a target of 10° gives 20°, not 340°.
-            float deltaAngle = Mathf.DeltaAngle(currentA, targetAngle);
+            float deltaAngle = Mathf.DeltaAngle(currentAngle, targetAngle);
             // 计算绝对值
             deltaAngle = deltaAngle > 0 ? deltaAngle : -deltaAngle;
             if (deltaAngle <= maxAngleDelta)

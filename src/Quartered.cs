@@ -16,7 +16,7 @@ namespace TankMission
 		protected Rotation currentRotation;
 		protected Quartered() : base() { }
 
-		public override void Instantiate(GameObject prefab, Rotation p = Rotation.A)
+		public override void Instantiate(GameObject prefab, Rotation rotation = Rotation.A)
 		{
 			for (int i = 0; i < pieces.Length; i++)
 			{
@@ -30,7 +30,7 @@ namespace TankMission
 			}
 			// Pieces are laid out only after every slot is filled, because SetRotation reads every
 			// slot.
-			SetRotation(p);
+			SetRotation(rotation);
 		}
 
 		public override Rotation Rotate()

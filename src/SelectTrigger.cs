@@ -9,9 +9,9 @@ namespace TankMission
 		void OnTriggerEnter (Collider col)
 		{
 			// Colliders without a UIObject are ignored.
-			UIObject go = col.GetComponent<UIObject> ();
-			if (go)
-				objectList.SetSelectingObject (go);
+			UIObject uiObject = col.GetComponent<UIObject> ();
+			if (uiObject)
+				objectList.SetSelectingObject (uiObject);
 		}
 	}
 }

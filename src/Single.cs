@@ -14,7 +14,7 @@ namespace TankMission
 		/// Rotation is ignored; the prefab is parented under this object and spawned only when
 		/// hosting.
 		/// </summary>
-		public override void Instantiate(GameObject prefab, Rotation p = Rotation.A)
+		public override void Instantiate(GameObject prefab, Rotation rotation = Rotation.A)
 		{
 			GameObject instance = Instantiate(prefab, gameObject.transform);
 			if (instance && FightingManager.Instance != null && FightingManager.Instance.isHost)

@@ -23,7 +23,7 @@ namespace TankMission
 			this.col = col;
 		}
 
-		public abstract void Instantiate(GameObject prefab, Rotation p = Rotation.A);
+		public abstract void Instantiate(GameObject prefab, Rotation rotation = Rotation.A);
 
 		/// <summary>
 		/// 旋转游戏物体，返回目标旋转

@@ -19,20 +19,20 @@ namespace TankMission
 		/// <summary>
 		/// Returns null for Empty; otherwise a named holder with the matching component and pieces.
 		/// </summary>
-		public GameObject Create(MapElement tgo, int row, int col)
+		public GameObject Create(MapElement mapElement, int row, int col)
 		{
-			ObjectType t = tgo.type;
+			ObjectType t = mapElement.type;
 			if (t == ObjectType.Empty)
 			{
 				return null;
 			}
 
-			GameObject go = new GameObject($"{row}, {col}__{tgo.rotation}__{t}");
+			GameObject go = new GameObject($"{row}, {col}__{mapElement.rotation}__{t}");
 			// Relies on ObjectType names equalling class names, and the cast yields null if the
 			// type is not a TankGameObject.
 			TankGameObject tankGameObject = go.AddComponent(Type.GetType(Config.GAME_NAMESPACE + "." + t)) as TankGameObject;
 			tankGameObject.Init(row, col);
-			tankGameObject.Instantiate(GetPrefab(t), tgo.rotation);
+			tankGameObject.Instantiate(GetPrefab(t), mapElement.rotation);
 			return go;
 		}
 

@@ -120,10 +120,10 @@ namespace TankMission
 		/// </summary>
 		private void Generate()
 		{
-			float width = this.width / 2;
+			float halfWidth = this.width / 2;
 			//新添加点
-			m_vertices.Add(transform.TransformPoint(-width, 0f, 0f));
-			m_vertices.Add(transform.TransformPoint(width, 0f, 0f));
+			m_vertices.Add(transform.TransformPoint(-halfWidth, 0f, 0f));
+			m_vertices.Add(transform.TransformPoint(halfWidth, 0f, 0f));
 			//新添加uv
 			m_uvs.Add(new Vector2(0, uvY));
 			m_uvs.Add(new Vector2(1, uvY));
@@ -159,12 +159,12 @@ namespace TankMission
 			lastPos = transform.position;
 			lastRotaY = transform.rotation.eulerAngles.y;
 			//添加初始第一个四边形
-			float width = this.width / 2;
+			float halfWidth = this.width / 2;
 			m_vertices.Clear();
-			m_vertices.Add(transform.TransformPoint(-width, 0f, 0f));
-			m_vertices.Add(transform.TransformPoint(width, 0f, 0f));
-			m_vertices.Add(transform.TransformPoint(-width, 0f, 1));
-			m_vertices.Add(transform.TransformPoint(width, 0f, 1));
+			m_vertices.Add(transform.TransformPoint(-halfWidth, 0f, 0f));
+			m_vertices.Add(transform.TransformPoint(halfWidth, 0f, 0f));
+			m_vertices.Add(transform.TransformPoint(-halfWidth, 0f, 1));
+			m_vertices.Add(transform.TransformPoint(halfWidth, 0f, 1));
 			//制定UV值
 			m_uvs.Clear();
 			m_uvs.Add(new Vector2(0, 0));

@@ -45,9 +45,9 @@ namespace TankMission
 		private void Float()
 		{
 			float y = floatRange * Mathf.Sin(angle) + floatOriginY;
-			Vector3 postion = transform.localPosition;
-			postion.y = y;
-			transform.localPosition = postion;
+			Vector3 position = transform.localPosition;
+			position.y = y;
+			transform.localPosition = position;
 		}
 
 		private void Scale()
@@ -55,9 +55,9 @@ namespace TankMission
 			// With scaleRange 0.8 the y scale swings between 0.2 and 1.8; it stays positive
 			// because the range is capped at 1.
 			float scale = scaleRange * Mathf.Sin(angle) + 1;
-			Vector3 postion = transform.localScale;
-			postion.y = scale;
-			transform.localScale = postion;
+			Vector3 localScale = transform.localScale;
+			localScale.y = scale;
+			transform.localScale = localScale;
 		}
 	}
 }
